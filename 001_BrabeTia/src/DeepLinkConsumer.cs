@@ -1,0 +1,32 @@
+using BrabeTia.InputForm;
+using System;
+using System.Threading.Tasks;
+
+namespace BrabeTia;
+
+public class DeepLinkConsumer
+{
+    public static void Consume(string deepLink)
+    {
+        if (deepLink == "planned_documentations")
+        {
+            SwitchToPlannedTab();
+        }
+    }
+
+    /// <summary>
+    /// Async void: exceptions here are not observed by any caller.
+    /// </summary>
+    static async void SwitchToPlannedTab()
+    {
+        // Polls every 100 ms until the screen form exists, with no time limit.
+        while (SharedApp.Screen.Form is null)
+        {
+            Console.WriteLine("waiting for Screen.Form to be != null");
+            await Task.Delay(100);
+        }
+        SharedApp.Screen.SwitchTo(0, animate: true);
+        (SharedApp.Screen.Form as SegmentForm).SwitchToIndex(1);
+        SharedApp.Analytics.LogEvent("notification_clicked", "planned", true);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Pflanzenbau.Data
+{
+    /// <summary>
+    /// Renaming members changes their string form in serialized data.
+    /// </summary>
+    public enum EntzugsArt
+    {
+        basis,
+        ernte
+    }
+}

@@ -1,0 +1,51 @@
+using PerpetualEngine;
+using PerpetualEngine.Storage;
+
+namespace Pflanzenbau
+{
+    /// <summary>
+    /// Persisted choice of what a field tap on the map opens.
+    /// </summary>
+    public class MapDestination
+    {
+        public enum Option
+        {
+            Karteikarte,
+            Dokumentation
+        }
+
+        private static SimpleStorage storage = SimpleStorage.EditGroup("Preferences");
+        /// <summary>
+        /// Falls back to the older "SchlagkartenSortierung" key when "MapDestination" was never
+        /// written. An unparseable stored value yields Karteikarte instead of throwing.
+        /// </summary>
+        public static Option Value
+        {
+            get
+            {
+                string value = storage.Get("MapDestination");
+                if (value == null)
+                {
+                    value = storage.Get("SchlagkartenSortierung");
+                }
+                if (value != null)
+                {
+                    try
+                    {
+                        return value.ToEnum<Option>();
+                    }
+                    catch (System.Exception)
+                    {
+
+                    }
+                }
+                return Option.Karteikarte;
+            }
+            set
+            {
+                // Writes only the new key, so the fallback is used only until the first save.
+                storage.Put("MapDestination", value.ToString());
+            }
+        }
+    }
+}
