@@ -1,5 +1,4 @@
 using System;
-using DataPocos.Base;
 using Newtonsoft.Json;
 
 namespace Pflanzenbau.Data

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ManagementBase.GeoJson;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
-using ManagementBase.Interfaces;
 
 namespace Pflanzenbau.Data
 {
