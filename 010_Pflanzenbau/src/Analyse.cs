@@ -111,7 +111,7 @@ namespace Pflanzenbau {
       List<ProduktInformation> produktInformationen = null;
       // For product types other than fertiliser, crop protection or seed, the list stays null and
       // the summing step throws.
-      if (_produkt.Type == ProduktType.Duengemittel)
+      if (_produkt.Type == ProduktType.Düngemittel)
       {
         // Entries are matched to the product by name only.
         produktInformationen = Karte.DüngeInfos.Where(i => i.MittelName == _produkt.Name).Select(i => new ProduktInformation() { Date = i.Datum, Name = i.MittelName, AmountPerUnitArea = i.MengeProHa, Unit = i.EinheitName }).ToList();

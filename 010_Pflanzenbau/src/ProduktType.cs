@@ -1,0 +1,9 @@
+namespace Pflanzenbau
+{
+	public enum ProduktType
+	{
+		Düngemittel,
+		Pflanzenschutzmittel,
+		Saatgut
+	}
+}

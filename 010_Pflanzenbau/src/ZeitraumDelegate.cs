@@ -1,0 +1,4 @@
+namespace Pflanzenbau
+{
+	public delegate void ZeitraumDelegate(TimePeriod period, bool isSelected);
+}
