@@ -2,11 +2,9 @@ using BrabeTia.InputForm;
 using Pflanzenbau.Data;
 using BrabeTia;
 using System.Linq;
-using Pelrenia.App.Frontend.Api.Contracts.Resources.V1;
 using System;
 using ManagementBase.Data;
 using ManagementBase;
-using PocoExtensions = Pelrenia.App.Frontend.Api.Contracts.Resources.V1.PocoExtensions;
 
 namespace Pflanzenbau
 {

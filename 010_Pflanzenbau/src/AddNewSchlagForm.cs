@@ -4,7 +4,6 @@ using BrabeTia.InputForm;
 using ManagementBase;
 using BrabeTia;
 using System.Linq;
-using Pelrenia.App.Frontend.Api.Contracts.Resources.V1;
 
 namespace Pflanzenbau
 {

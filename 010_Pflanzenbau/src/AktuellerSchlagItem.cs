@@ -5,9 +5,9 @@ using BrabeTia.Geo;
 using BrabeTia.InputForm;
 
 using Pflanzenbau.Data;
-using Pflanzenbau.Rest;
+// using Pflanzenbau.Rest;
 
-using PerpetualEngine.SimpleLocation;
+// using PerpetualEngine.SimpleLocation;
 
 namespace Pflanzenbau
 {

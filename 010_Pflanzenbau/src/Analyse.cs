@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BrabeTia;
 using BrabeTia.InputForm;
-using BrabeTia.InputForm.FormItemTypes;
+// using BrabeTia.InputForm.FormItemTypes;
 using ManagementBase;
 
 namespace Pflanzenbau {

@@ -1,7 +1,6 @@
 using System.IO;
 using BrabeTia;
 using ManagementBase;
-using ManagementBase.Extensions;
 using Formatting = Newtonsoft.Json.Formatting;
 using Newtonsoft.Json;
 using Pflanzenbau.Data;
@@ -9,8 +8,6 @@ using PCLStorage;
 using ManagementBase.GeoJson;
 using System.Linq;
 using BrabeTia.Geo;
-using SimpleLocation;
-using ManagementBase.SifXml;
 
 namespace Pflanzenbau
 {
@@ -37,8 +34,8 @@ namespace Pflanzenbau
         public static string SummaryText(this Schlag schlag)
         {
             var summary = "";
-            var frucht = schlag.GetCurrentFrucht();
-            var sorte = schlag.GetCurrentSorte();
+            var frucht = DataRetriever.GetCurrentFrucht(schlag);
+            var sorte = DataRetriever.GetCurrentSorte(schlag);
             if (frucht == "")
             {
                 summary = Translate.ohneFrucht;

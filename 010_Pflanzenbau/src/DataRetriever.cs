@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Pflanzenbau.Data;
-using Pflanzenbau.Documentation;
 using static ManagementBase.DataRetriever;
 using ManagementBase;
 using PerpetualEngine;
@@ -236,9 +235,11 @@ namespace Pflanzenbau
                 return taetigkeit;
             }
 
+            // A planned booking from the backend names its planned activity.
+            taetigkeit = FenriNiaPlanbuchungsUpdater.GetGeplanteTaetigkeiten().Find(t => t.Id == id);
             // An unknown id never returns null. The shared placeholder activity is returned so
             // callers can always show something.
-            return TaskManagement.UnknownActivity;
+            return taetigkeit ?? TaskManagement.UnknownActivity;
         }
 
         private static Taetigkeit GetTätigkeitFromNode(string id, TaetigkeitNode node)

@@ -5,7 +5,6 @@ using BrabeTia;
 using BrabeTia.InputForm;
 using ManagementBase;
 using Pflanzenbau.Data;
-using TimerExtensions;
 using ManagementBase.Data;
 using Pflanzenbau.Dokumentation;
 using Pflanzenbau.DocumentationPlugins;
@@ -252,7 +251,7 @@ namespace Pflanzenbau
         /// The firm comes from the first field, then from the stored BetriebsId, then from the firm
         /// with the most fields.
         /// </summary>
-        private Betrieb GetFirm(PflanzenbauDokumentation documentation)
+        private Pflanzenbau.Data.Betrieb GetFirm(PflanzenbauDokumentation documentation)
         {
             if (!documentation.Schlaege.IsEmpty())
                 return DataRetriever.GetFirmForSchlagId(documentation.Schlaege.First().SchlagId);
@@ -269,7 +268,6 @@ namespace Pflanzenbau
         /// </summary>
         public DokumentationsForm(PflanzenbauOffeneBuchung buchung) : this(buchung.Data)
         {
-            this.Enter += StartTimer;
             this.OffenePflanzenbauBuchung = buchung;
             if (this.OffenePflanzenbauBuchung.IsRunning)
                 this.Details.DatumDauer.Resume(
@@ -326,6 +324,8 @@ namespace Pflanzenbau
 
             AddPlayPauseButton();
         }
+
+        public void AreaChanged(double area) => this.OfType<IDocumetationComponent>().ToList().ForEach(c => c.AreaChanged(area));
 
         private void OnEnter()
         {

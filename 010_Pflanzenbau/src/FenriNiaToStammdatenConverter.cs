@@ -7,6 +7,7 @@ using ManagementBase.Data;
 using ManagementBase.GeoJson;
 using Newtonsoft.Json.Linq;
 using Pflanzenbau.Data;
+using Betrieb = Pflanzenbau.Data.Betrieb;
 
 namespace Pflanzenbau
 {
@@ -32,6 +33,8 @@ namespace Pflanzenbau
             ConvertMittel(result, data);
             ConvertEigeneTätigkeiten(result, data);
             ConvertMetaInformation(result, data);
+            result.Features = GetArrayProperty(data, "FEATURES").Select(f => f.ToString()).ToList();
+            AddAllUnits(result);
 
             return result;
         }
@@ -308,6 +311,17 @@ namespace Pflanzenbau
             if (taetigkeiten != null)
             {
                 foreach (var taetigkeit in taetigkeiten)
+                    eigeneTaetigkeiten.Add(ConvertTaetigkeit(taetigkeit));
+            }
+
+            return eigeneTaetigkeiten;
+        }
+
+        /// <summary>
+        /// Converts one FenriNia operation activity into an AMB Taetigkeit with its template.
+        /// </summary>
+        public static Taetigkeit ConvertTaetigkeit(JToken taetigkeit)
+        {
                 {
                     var eigeneTaetigkeit = new Taetigkeit();
 
@@ -358,7 +372,7 @@ namespace Pflanzenbau
 
                                     // For an area-based unit the amount itself is the worked area,
                                     // so it overrides the separately delivered "workedArea".
-                                    if (einheit?.Art == EinheitenArt.FLAECHE)
+                                    if (einheit?.Art == EinheitenArt.fläche)
                                     {
                                         var person = eigeneTaetigkeit.Template.Personen.Last();
                                         person.FlaecheInHa = person.Leistungswert;
@@ -375,7 +389,7 @@ namespace Pflanzenbau
                                         FlaecheInHa = resource.Value<double>("workedArea"),
                                     });
 
-                                    if (einheit?.Art == EinheitenArt.FLAECHE)
+                                    if (einheit?.Art == EinheitenArt.fläche)
                                     {
                                         var maschine = eigeneTaetigkeit.Template.Maschinen.Last();
                                         maschine.FlaecheInHa = maschine.Leistungswert;
@@ -483,11 +497,8 @@ namespace Pflanzenbau
                             });
                         }
                     }
-                    eigeneTaetigkeiten.Add(eigeneTaetigkeit);
+                    return eigeneTaetigkeit;
                 }
-            }
-
-            return eigeneTaetigkeiten;
         }
         private static void ConvertMetaInformation(ManagementData result, JObject data)
         {

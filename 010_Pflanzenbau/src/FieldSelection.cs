@@ -2,10 +2,8 @@ using System;
 using BrabeTia.InputForm;
 using Pflanzenbau.Data;
 using PerpetualEngine;
-using PerpetualEngine.Logging;
 using System.Collections.Generic;
 using System.Linq;
-using PerpetualEngine.HelpfulCodeLibrary;
 using ManagementBase;
 
 namespace Pflanzenbau
@@ -241,7 +239,7 @@ namespace Pflanzenbau
 		/// At least one field must be chosen before sending; otherwise an alert is shown and false
 		/// returned.
 		/// </summary>
-		public override bool ValidateForSending()
+		public virtual bool ValidateForSending()
 		{
 			if (References.Count < 1)
 			{
@@ -251,7 +249,7 @@ namespace Pflanzenbau
 			return true;
 		}
 
-		public override void AreaChanged(double newArea)
+		public virtual void AreaChanged(double newArea)
 		{
 		}
 

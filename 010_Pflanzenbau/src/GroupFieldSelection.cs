@@ -1,6 +1,5 @@
 using BrabeTia.InputForm;
 using Pflanzenbau.Data;
-using Pflanzenbau.Calendar;
 using System.Linq;
 
 namespace Pflanzenbau

@@ -1,5 +1,4 @@
 using BrabeTia;
-using PerpetualEngine.SimpleStorage;
 using Android.Content;
 using BrabeTia.InputForm;
 

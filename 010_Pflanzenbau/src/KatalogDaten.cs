@@ -81,12 +81,12 @@ namespace Pflanzenbau
                     // When the catalog has no crop for the seed, the seed is still inserted.
                     if (newFrucht != null)
                     {
-                        DataRetriever.Insert(newFrucht, andAutosave: true);
+                        DataRetriever.Insert(newFrucht, notify: true);
                     }
                 }
             }
 
-            DataRetriever.Insert(data, andAutosave: true);
+            DataRetriever.Insert(data, notify: true);
         }
 
         public static void ClearKatalogStorage()

@@ -1,8 +1,6 @@
 using System;
 using BrabeTia;
-using BrabeTia.Extensions;
 using BrabeTia.InputForm;
-using TimerExtensions;
 using Pflanzenbau.Data;
 
 namespace Pflanzenbau

@@ -1,10 +1,7 @@
-using BrabeTia.AppResources;
 using BrabeTia.InputForm;
 using PerpetualEngine.HelpfulExtensions;
 using Pflanzenbau.Data;
 using Pflanzenbau.Dokumentation;
-using Pflanzenbau.DokumentationForm;
-using Pflanzenbau.DocumentationResources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

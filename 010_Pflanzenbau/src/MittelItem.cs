@@ -1,7 +1,5 @@
 using BrabeTia;
-using BrabeTia.AppResources;
 using BrabeTia.InputForm;
-using BrabeTia.ViewComponents.LabelExtensions;
 using Pflanzenbau.Data;
 using Pflanzenbau.Dokumentation;
 

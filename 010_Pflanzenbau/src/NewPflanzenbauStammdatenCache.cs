@@ -4,6 +4,8 @@ using System.Linq;
 using BrabeTia;
 using ManagementBase;
 using ManagementBase.Data;
+using ManagementBase.Sqlite;
+using Betrieb = Pflanzenbau.Data.Betrieb;
 using Newtonsoft.Json;
 using Pflanzenbau.Data;
 using PerpetualEngine.Storage;
@@ -48,6 +50,7 @@ namespace Pflanzenbau
         Apply(pflanzenbauData.Sorten);
         Apply(pflanzenbauData.Betriebe);
         Apply(pflanzenbauData.Personen);
+        Apply(pflanzenbauData.Fruechte);
         // Activities are merged into the hierarchy's list, so a null TaetigkeitHierarchy throws
         // here.
         Apply(pflanzenbauData.TaetigkeitHierarchy.Taetigkeiten);
@@ -153,7 +156,7 @@ namespace Pflanzenbau
         string newSortId = doc.AussaatSorte.SorteId;
         // ConvertedContent is patched by plain text replacement of the old UUID with the new Id,
         // so every occurrence of that string is replaced.
-        publishableForm.ConvertedContent = publishableForm.ConvertedContent.Replace(oldSortId, newSortId);
+        publishableForm.ConvertedContent = publishableForm.ConvertedContent?.Replace(oldSortId, newSortId);
       }
       return changed;
     }
@@ -172,7 +175,7 @@ namespace Pflanzenbau
           string oldId = oldSupplyRefs[i].MittelId;
           string newId = supplyRefs[i].MittelId;
           if (newId != oldId)
-            publishableForm.ConvertedContent = publishableForm.ConvertedContent.Replace(oldId, newId);
+            publishableForm.ConvertedContent = publishableForm.ConvertedContent?.Replace(oldId, newId);
         }
       }
       return changed;
@@ -453,6 +456,10 @@ namespace Pflanzenbau
       {
         _ = stammdaten.Remove(stammdaten.Find(s => ((s as Taetigkeit).UUID == (stammdatum as Taetigkeit).UUID)));
       }
+      else if (stammdatum is Frucht)
+      {
+        _ = stammdaten.Remove(stammdaten.Find(s => (s as Frucht).UUID == (stammdatum as Frucht).UUID));
+      }
       else
       {
         throw new Exception("Type not supported yet! Cannot add Stammdatum");
@@ -483,6 +490,7 @@ namespace Pflanzenbau
       storage.DeleteAsync(NewStammdatenStorageKeys.GetKeyFor<Betrieb>());
       storage.DeleteAsync(NewStammdatenStorageKeys.GetKeyFor<Person>());
       storage.DeleteAsync(NewStammdatenStorageKeys.GetKeyFor<Taetigkeit>());
+      storage.DeleteAsync(NewStammdatenStorageKeys.GetKeyFor<Frucht>());
 
       // The stored activity preselection is cleared together with the pending master data.
       new JsonPersistingList<TaetigkeitenVorauswahl>("VorauswahlTaetigkeitsIds", null, null).Clear();
@@ -495,8 +503,6 @@ namespace Pflanzenbau
         DatabaseGUID = DataRetriever.ManagementData.DatabaseGUID,
         DatenbestandName = DataRetriever.ManagementData.DatenbestandName,
       };
-      // Fruit can be queued for upload, but DeleteStammdatumFromStorage does not handle it and
-      // throws for that type.
       if (stammdatum is Maschine)
       {
         neuesStammdatum.Maschine = stammdatum as Maschine;

@@ -1,6 +1,4 @@
 using BrabeTia;
-using BrabeTia.AppResources;
-using BrabeTia.ViewComponents.LabelExtensions;
 using Pflanzenbau.Data;
 using Pflanzenbau.Dokumentation;
 using System;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrabeTia;
-using BrabeTia.Storage;
-using BrabeTia.Validation;
 using Newtonsoft.Json;
 using Pflanzenbau.Data;
 using ManagementBase;

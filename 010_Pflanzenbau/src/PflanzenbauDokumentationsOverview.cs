@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using BrabeTia;
-using BrabeTia.Storage;
 using ManagementBase;
 using Pflanzenbau.Dokumentation;
 using ManagementBase.Data;

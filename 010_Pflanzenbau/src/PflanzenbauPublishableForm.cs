@@ -3,9 +3,7 @@ using ManagementBase;
 using BrabeTia.InputForm;
 using Pflanzenbau.Data;
 using Newtonsoft.Json;
-using Pelrenia.App.Api.Services.InCab;
 using BrabeTia;
-using DataPocos;
 using Pflanzenbau.Dokumentation;
 
 namespace Pflanzenbau

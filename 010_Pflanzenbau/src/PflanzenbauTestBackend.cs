@@ -8,18 +8,9 @@ using ManagementBase.Backends;
 using BrabeTia.InputForm;
 using Newtonsoft.Json;
 using Pflanzenbau.Dokumentation;
-using BrabeTia.HelpTexts;
 using ManagementBase.GeoJson;
-using BrabeTia.Services.MessagingService;
-using Pflanzenbau.Controls.Analyse.Export;
-using Pflanzenbau.Controls.Analyse.Matrix;
 using Pflanzenbau;
-using Pflanzenbau.Analyse;
-using Controls = Pflanzenbau.Controls;
-using Infrastructure.Interoperability.ACNET.ManagementAppMode;
-using BrabeTia.Services.FtpService;
 using ManagementBase.Data;
-using BrabeTia.Plugins;
 using PerpetualEngine.Storage;
 
 namespace Pflanzenbau
@@ -223,8 +214,8 @@ namespace Pflanzenbau
         /// </summary>
         public void SetDefaultMittelHierarchy()
         {
-            Einheit_l = new Data.Einheit { Id = "einheit_l", Name = "l", Faktor = 1, Art = Data.EinheitenArt.VOLUME };
-            Einheit_kg = new Data.Einheit { Id = "einheit_kg", Name = "kg", Faktor = 1, Art = Data.EinheitenArt.MASS };
+            Einheit_l = new Data.Einheit { Id = "einheit_l", Name = "l", Faktor = 1, Art = Data.EinheitenArt.volumen };
+            Einheit_kg = new Data.Einheit { Id = "einheit_kg", Name = "kg", Faktor = 1, Art = Data.EinheitenArt.masse };
             Add(Einheit_l, Einheit_kg);
             var root = new Data.MittelNode() { Name = "ROOT" };
             var data = PflanzenbauData;

@@ -1,6 +1,7 @@
 using System.Linq;
 using BrabeTia;
 using ManagementBase;
+using ManagementBase.Sqlite;
 using Pflanzenbau.Data;
 using PerpetualEngine.Storage;
 

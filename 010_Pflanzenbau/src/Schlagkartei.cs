@@ -72,7 +72,7 @@ namespace Pflanzenbau
 				.GroupBy(s => s.SchlagId)
 				.Select(group => group.First());
 
-			if (sorting == SchlagSortierung.Option.NachSchlagname)
+			if (sorting == SchlagSortierung.Option.ByName)
 				raw = raw.OrderBy(s => s.Name);
 			else
 				raw = raw.OrderBy(s => s.Nummer, new SchlagNummerComparer());
@@ -88,7 +88,7 @@ namespace Pflanzenbau
 		{
 			IEnumerable<SchlagkarteiKarte> raw = GetKartenExpression(betriebe, erntejahr).Where(s => s.AktuelleFrüchte.Select(f => f.Name).Contains(frucht));
 
-			if (sorting == SchlagSortierung.Option.NachSchlagname)
+			if (sorting == SchlagSortierung.Option.ByName)
 				raw = raw.OrderBy(s => s.Name);
 			else
 				raw = raw.OrderBy(s => s.Nummer, new SchlagNummerComparer());
@@ -101,7 +101,7 @@ namespace Pflanzenbau
 			// Cards whose crop list is empty; a null AktuelleFrüchte throws.
 			IEnumerable<SchlagkarteiKarte> raw = GetKartenExpression(betriebe, erntejahr).Where(s => s.AktuelleFrüchte.Count <= 0);
 
-			if (sorting == SchlagSortierung.Option.NachSchlagname)
+			if (sorting == SchlagSortierung.Option.ByName)
 				raw = raw.OrderBy(s => s.Name);
 			else
 				raw = raw.OrderBy(s => s.Nummer, new SchlagNummerComparer());

@@ -5,9 +5,9 @@ using BrabeTia;
 using BrabeTia.InputForm;
 
 using Pflanzenbau.Data;
-using Pflanzenbau.Rest;
+// using Pflanzenbau.Rest;
 
-using PerpetualEngine.SimpleLocation;
+// using PerpetualEngine.SimpleLocation;
 
 using Translate = Pflanzenbau.Translate;
 

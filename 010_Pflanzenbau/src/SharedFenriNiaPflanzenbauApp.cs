@@ -5,10 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BrabeTia;
-using BrabeTia.Diagnostics;
 using BrabeTia.IssueReporting;
-using BrabeTia.SimpleLocationManaging;
-using BrabeTia.SimpleMapsManaging;
 using ManagementBase;
 using Pflanzenbau;
 using Pflanzenbau.Backend;
@@ -37,6 +34,7 @@ namespace Pflanzenbau
             "ios=<inhouse-ios-app-secret>;android=<inhouse-android-app-secret>";
         
         private UserInformerFactoryBase informerFactory;
+        private PlannedDocumentationNotification plannedDocumentationNotification = new PlannedDocumentationNotification(new User());
 
         public SharedFenriNiaPflanzenbauApp(bool issueTrackingDefaultValue = true) : this(
             CreateIssueTracking(appstoreKey, inhouseKey, null,  issueTrackingDefaultValue),

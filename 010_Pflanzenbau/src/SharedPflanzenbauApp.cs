@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using PerpetualEngine.Storage;
 using Pflanzenbau.Data;
 using BrabeTia.IssueReporting;
-using ManagementBase.Serialization;
 using BrabeTia.InputForm;
 using Pflanzenbau.Dokumentation;
 using Pflanzenbau.DocumentationPlugins;
@@ -31,7 +30,7 @@ namespace Pflanzenbau
         public static QueuedStammdaten StammdatenQueue;
         protected OpenDocumentationsStore openDocumentationsStore;
         
-        public DocumentationBuilder DocumentationBuilder;
+        public DocumentationBuilder DocumentationBuilder = new DocumentationBuilder();
 
         public SharedPflanzenbauApp(IssueTracking issueTracking, OpenDocumentationsStore openDocumentationsStore = null) : base(issueTracking)
         {

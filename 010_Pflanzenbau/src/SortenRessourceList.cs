@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using Pflanzenbau.Data;
 using Pflanzenbau.Backend;
 using ManagementBase.Backends;
-using SimpleLocation;
 
 namespace Pflanzenbau
 {

@@ -1,6 +1,5 @@
 using BrabeTia.InputForm;
 
-using DataPocos.Pflanze;
 
 using Newtonsoft.Json;
 

@@ -1,11 +1,10 @@
-using BrabeTia.Controls.Views;
 using BrabeTia.InputForm;
 using ManagementBase;
 using Pflanzenbau.Data;
 using Pflanzenbau.Dokumentation;
 using System.Collections.Generic;
 using System.Linq;
-using static Pflanzenbau.FillAssist.FillAssistState;
+using static Pflanzenbau.FillAssistState;
 
 namespace Pflanzenbau
 {

@@ -7,13 +7,17 @@ namespace RainometerLib
 {
 	public static class Downloader
 	{
+		public static string WeatherHost { get; set; } = "http://api.wunderground.com";
+		public static string RainHost { get; set; } = "http://forecast.example";
+		public static string GeocodeHost { get; set; } = "http://maps.googleapis.com";
+
         #region [ Weather ]
 
         public static async Task<string> RequestWeatherDataAsync(SimplePosition position)
         {
 			// Invariant culture keeps the decimal point a dot; six fixed decimals, e.g. 52.1
 			// becomes 52.100000.
-			var url = string.Format(CultureInfo.InvariantCulture, "http://api.wunderground.com/api/YOUR_WUNDERGROUND_API_KEY/conditions/q/{0:0.000000},{1:0.000000}.json", position.Latitude, position.Longitude);
+			var url = string.Format(CultureInfo.InvariantCulture, WeatherHost + "/api/YOUR_WUNDERGROUND_API_KEY/conditions/q/{0:0.000000},{1:0.000000}.json", position.Latitude, position.Longitude);
             return await RequestDataAsync(url);
         }
 
@@ -23,7 +27,7 @@ namespace RainometerLib
 
         public static async Task<string> RequestRainDataAsync(SimplePosition position)
         {
-			var url = string.Format(CultureInfo.InvariantCulture, "http://forecast.example/v2/forecast.json?lat={0:0.000000}&lng={1:0.000000}", position.Latitude, position.Longitude);
+			var url = string.Format(CultureInfo.InvariantCulture, RainHost + "/v2/forecast.json?lat={0:0.000000}&lng={1:0.000000}", position.Latitude, position.Longitude);
             return await RequestDataAsync(url);
         }
 
@@ -34,7 +38,7 @@ namespace RainometerLib
         public static async Task<string> RequestLocationDataAsync(SimplePosition position)
         {
 			// Only the reply language follows the device culture; the coordinates stay invariant.
-			var url = string.Format(CultureInfo.InvariantCulture, "http://maps.googleapis.com/maps/api/geocode/json?latlng={0:0.000000},{1:0.000000}&sensor=true&language={2}", position.Latitude, position.Longitude, CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
+			var url = string.Format(CultureInfo.InvariantCulture, GeocodeHost + "/maps/api/geocode/json?latlng={0:0.000000},{1:0.000000}&sensor=true&language={2}", position.Latitude, position.Longitude, CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
             return await RequestDataAsync(url);
         }
 
@@ -42,7 +46,7 @@ namespace RainometerLib
 		{
 			// The address is appended unencoded, so spaces or ampersands in it reach the query
 			// string as typed.
-			var url = "http://maps.googleapis.com/maps/api/geocode/json?address=" + address;
+			var url = GeocodeHost + "/maps/api/geocode/json?address=" + address;
 			return await RequestDataAsync(url);
 		}
         #endregion

@@ -124,6 +124,7 @@ namespace ManagementBase.Backends
             }
             catch (Exception e)
             {
+                error = true;
                 MessageBus.OperationStateChanged(
                         new UpdateOperation(OperationState.Error, "update", Translate.FenriNiaUpdateSchedulerUpdateError)
                         {
@@ -143,7 +144,7 @@ namespace ManagementBase.Backends
 
                 if (!isDisposed)
                 {
-					var operationState = error ? OperationState.Error : OperationState.Success;
+					var operationState = error ? OperationState.Error : OperationState.Finished;
 					var message = error ? Translate.AktualisierungFehlgeschlagen : (updateAvailable ? Translate.AktualisierungErfolgreich : Translate.KeineNeuenDaten);
 
                     MessageBus.OperationStateChanged(

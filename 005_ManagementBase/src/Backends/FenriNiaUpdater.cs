@@ -22,12 +22,12 @@ namespace ManagementBase.Backends
         private bool isDisposed;
         private bool ServiceAvailable = true;
 
-        public FenriNiaUpdater(string id, FenriNiaDownloader downloader, Func<string, object> importer)
+        public FenriNiaUpdater(string id, FenriNiaDownloader downloader, Func<string, object> convertToObject)
 		{
 			Id = id;
 
             this.downloader = downloader;
-            this.importer = importer;
+            this.importer = convertToObject;
 			storage = SimpleStorage.EditGroup("FenriNiaUpdater_"+id);
 		}
 

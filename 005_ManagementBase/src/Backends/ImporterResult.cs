@@ -8,6 +8,8 @@ namespace ManagementBase.Backends
     {
         Error,
         Success,
-        NoUdate
+        NoUdate,
+        UnchangedContent = NoUdate,
+        SuccessfullyUpdatedContent = Success
     }
 }

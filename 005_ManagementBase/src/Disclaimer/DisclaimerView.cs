@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using BrabeTia;
 using PerpetualEngine.Storage;
 using Xamarin.Forms;
-using ManagementBase.Base;
 
 namespace ManagementBase.Disclaimer
 {

@@ -76,7 +76,7 @@ namespace Pflanzenbau.Backend
             // stays as it is.
             if (urlItem != null)
             {
-                backend.Config.Host = urlItem.Value;
+                backend.Config.Host = urlItem.Value.TrimEnd('/');
             }
 
             // Only trailing spaces are stripped, and the trimmed value is used for both the check

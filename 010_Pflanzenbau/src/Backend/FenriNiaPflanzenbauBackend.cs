@@ -8,6 +8,7 @@ using ManagementBase;
 using ManagementBase.Backends;
 using ManagementBase.Data;
 using PerpetualEngine.Storage;
+using Pflanzenbau.Backends;
 
 namespace Pflanzenbau.Backend
 {

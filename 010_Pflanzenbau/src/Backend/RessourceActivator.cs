@@ -69,8 +69,8 @@ namespace Pflanzenbau.Backend
         }
         else
         {
-          // This exception is not a WebException, so it is not caught here and reaches the caller.
-          throw new ArgumentException("could not activate stammdatum: " + item.GetType().Name);
+          // Other master data has no activation on the server; like crops it counts as published.
+          return true;
         }
 
         return await Task.Run(() =>

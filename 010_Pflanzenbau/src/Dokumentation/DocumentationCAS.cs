@@ -4,11 +4,10 @@ using ManagementBase.Data;
 using BrabeTia.InputForm;
 using Pflanzenbau.Data;
 using BrabeTia;
-using PocoExtensionSpace;
 
 namespace Pflanzenbau.Dokumentation
 {
-	public abstract class DocumentationBuilder
+	public class DocumentationBuilder
     {
         public Form CreateDummyFormToShowExample(object irgendwas)
         {
@@ -18,7 +17,7 @@ namespace Pflanzenbau.Dokumentation
             return f;
         }
 
-        public abstract SaatgutSelection CreateSaatgutSelection();
+        public virtual SaatgutSelection CreateSaatgutSelection() => new SaatgutSelection();
     }
 
     public class DocumentationBuilderCAS : DocumentationBuilder

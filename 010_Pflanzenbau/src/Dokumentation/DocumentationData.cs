@@ -7,7 +7,6 @@ using Pflanzenbau.Data;
 using ManagementBase;
 using ManagementBase.Data;
 using Pflanzenbau.Util;
-using PocoExtensionSpace;
 
 namespace Pflanzenbau.Dokumentation
 {

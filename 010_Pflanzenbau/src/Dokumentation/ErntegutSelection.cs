@@ -1,6 +1,5 @@
 using BrabeTia;
 using BrabeTia.InputForm;
-using BrabeTia.InputForm.Binding;
 using Pflanzenbau.Data;
 
 namespace Pflanzenbau.Dokumentation

@@ -1,6 +1,5 @@
 using BrabeTia;
 using BrabeTia.InputForm;
-using DomainUtility.Pflanzenbau;
 using Pflanzenbau.Data;
 using System;
 

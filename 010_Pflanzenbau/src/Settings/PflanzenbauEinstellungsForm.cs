@@ -6,9 +6,9 @@ using PerpetualEngine;
 using PerpetualEngine.Storage;
 using ManagementBase;
 using BrabeTia.InputForm;
-using PerpetualEngine.SimpleStorage;
+// using PerpetualEngine.SimpleStorage;
 using Pflanzenbau.DocumentationPlugins;
-using SimpleLocation;
+// using SimpleLocation;
 using RainometerLib;
 
 namespace Pflanzenbau.Settings

@@ -1,5 +1,5 @@
 using System;
-using Pflanzenbau.TinyIoC;
+using TinyIoC;
 
 namespace Pflanzenbau.TinyIoC
 {

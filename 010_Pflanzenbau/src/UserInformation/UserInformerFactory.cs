@@ -5,6 +5,7 @@ namespace Pflanzenbau.UserInformation
 {
     public class UserInformerFactory : UserInformerFactoryBase
     {
+        public static string MessageHost = "https://messages.backend.example", LocalMessageHost = "http://127.0.0.1";
         public override UserInformer Create(bool isTestUser)
         {
             string url;
@@ -12,13 +13,13 @@ namespace Pflanzenbau.UserInformation
             if (We.Are.Mobile)
             { 
                 if (isTestUser)
-                    url = "https://messages.backend.example/cropapp-test/";
+                    url = MessageHost + "/cropapp-test/";
                 else
-                    url = "https://messages.backend.example/cropapp/";
+                    url = MessageHost + "/cropapp/";
             }
             else
             {
-                url = "http://127.0.0.1/UserMessage/";
+                url = LocalMessageHost + "/UserMessage/";
             }
 
             // Example for Android, version 1.2.3, regular user:
