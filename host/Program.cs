@@ -19,7 +19,7 @@ namespace Host
 			bool cas = args.Contains("--cas");
 			string storage = Arg(args, "--storage") ?? Path.Combine(root, ".hoststorage", cas ? "cas" : "fenrinia");
 			string assets = Arg(args, "--assets") ?? Path.Combine(root, "008_PflanzenbauDroidFenriNia", "Assets");
-			Platform.Start(cas, storage, assets);
+			Platform.Start(cas, storage, assets, Arg(args, "--server"));
 			Draw();
 			string line;
 			while ((line = Console.ReadLine()) != null)
@@ -56,8 +56,8 @@ namespace Host
 				case "pos": LocationManager.SetPosition(Num(p[1]), Num(p[2])); break;
 				case "yes": screen.AnswerAlert(true); break;
 				case "no": screen.AnswerAlert(false); break;
-				case "usb": UsbCableStateHandler.PlatformPlugged = p[1] == "on"; Platform.UsbCable.CheckBatteryState(); break;
-				case "notification": Notification.Open(int.Parse(p[1])); break;
+				case "usb": Pflanzenbau.UsbCableStateHandler.PlatformPlugged = p[1] == "on"; Platform.UsbCable.CheckBatteryState(); break;
+				case "notification": Notification.Open(Notification.Shown[int.Parse(p[1])]); break;
 				case "wait": Thread.Sleep(TimeSpan.FromSeconds(Num(p[1]))); break;
 				default: Console.WriteLine("! commands: tap N | enter N VALUE | back | menu N|NAME | pos LAT LON | yes | no | usb on|off | notification N | wait SECONDS | quit"); break;
 			}

@@ -16,5 +16,6 @@ namespace Pflanzenbau.Data
 		public string FruchtId { get; set; }
 		public string SorteId { get; set; }
 		public Ertrag PlanErtrag { get; set; }
+		public string SowingType { get; set; }
 	}
 }

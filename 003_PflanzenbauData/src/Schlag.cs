@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ManagementBase.GeoJson;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
@@ -55,6 +56,10 @@ namespace Pflanzenbau.Data
 		public List<BemerkungInfo> BemerkungInfo { get; set; }
 
 		public GeoJsonFeatureCollection GeoJsonFeatures { get; set; }
+		public string HarvestUnit { get; set; }
+
+		[JsonIgnore]
+		public bool HasPermanentCrop => AktuelleFruechte.Any(f => f.SowingType == "PERMANENT_CROP");
 
 		/// <summary>
 		/// Creates only the lists that are still null; lists that already hold data are kept.

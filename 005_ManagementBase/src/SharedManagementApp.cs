@@ -79,7 +79,8 @@ namespace ManagementBase
 		protected virtual FinishedDocumentationCleaner CreateFinishedDocumentationCleaner() => new FinishedDocumentationCleaner();
 
 		/// <summary>
-		/// Hook after the DataCenter exists and before the active backend starts.
+		/// Hook after the DataCenter exists and before the active backend starts: the app upgrades
+		/// older stored data here, before it is loaded.
 		/// </summary>
 		protected virtual void SetupAfterDataCenter()
 		{
@@ -106,15 +107,14 @@ namespace ManagementBase
 
 		void Setup()
 		{
-			new KarteiMigrator(new MigratorVersionPersistence("kartei"), FieldCardPersistence).Upgrade();
+			// The backends are handed the open-bookings store, so it is set up first.
+			SetupOpenDocumentations(out var openDocumentations);
+			OpenDocumentations = openDocumentations;
 
 			var backends = CreateProductionBackends();
 			var testBackend = CreateTestBackend();
 			if (testBackend != null)
 				backends.Add(testBackend);
-
-			SetupOpenDocumentations(out var openDocumentations);
-			OpenDocumentations = openDocumentations;
 
 			DataCenter = new DataCenter(backends, ManagementDataPersistence, FieldCardPersistence);
 			// The cleaner works on the stored list, so the in-memory list is made after it.

@@ -5,9 +5,6 @@ using BrabeTia.Geo;
 using BrabeTia.InputForm;
 
 using Pflanzenbau.Data;
-// using Pflanzenbau.Rest;
-
-// using PerpetualEngine.SimpleLocation;
 
 namespace Pflanzenbau
 {

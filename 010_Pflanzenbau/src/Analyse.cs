@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BrabeTia;
 using BrabeTia.InputForm;
-// using BrabeTia.InputForm.FormItemTypes;
 using ManagementBase;
 
 namespace Pflanzenbau {
@@ -43,7 +42,7 @@ namespace Pflanzenbau {
 
       // Arbeitsstatus:
       DataCenter dataCenter = SharedPflanzenbauApp.Instance?.DataCenter;
-      workstatusForm = new WorkstatusForm(dataCenter?.Kartei as Schlagkartei, erntejahrSelection?.CurrentSelection?.Name, dataCenter?.ActiveBackend is Backends.DemoBackend);
+      workstatusForm = new WorkstatusForm(dataCenter?.Kartei as Schlagkartei, erntejahrSelection?.CurrentSelection?.Name, dataCenter?.ActiveBackend is ManagementBase.Backends.DemoBackend);
       Add(workstatusForm);
 
       // Duengesaldo:

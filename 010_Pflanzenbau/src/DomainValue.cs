@@ -19,7 +19,7 @@ namespace Pflanzenbau
             return FormatDouble(value, HektarDecimalPlaces);
         }
 
-        public static string FormatEinheit(double value)
+        public static string FormatEinheit(this double value)
         {
             return FormatDouble(value, EinheitDecimalPlaces);
         }

@@ -85,9 +85,7 @@ namespace Pflanzenbau
 
 		void UpdateSchläge(SelectableItem dummy)
 		{
-			// Unlike the crop selection, the nutrient selection is read without a null check, so
-			// it is expected to always have a current selection here.
-			var nährstoff = nährstoffSelection.CurrentSelection.Data as string;
+			var nährstoff = nährstoffSelection.CurrentSelection?.Data as string;
 			var frucht = fruchtSelection.CurrentSelection?.Data as string;
 
 			List<string> categorien;

@@ -117,7 +117,7 @@ namespace Pflanzenbau
 			MittelReferences = dokumentationsForm.Verbrauchsmittel.References;
 
 			IEnumerable<string> flüssigEinheitenIds =
-				 (from e in DataRetriever.GetEinheiten() where e.Art == Data.EinheitenArt.Flüssig select e.Id);
+				 (from e in DataRetriever.GetEinheiten() where e.Art == Data.EinheitenArt.volumen select e.Id);
 
 			IEnumerable<Data.MittelReference> trägerMref = from mref in MittelReferences where flüssigEinheitenIds.Contains(mref.EinheitId) select mref;
 			var mengeHa = trägerMref.Sum(mref => mref.MengeProHa);
@@ -163,12 +163,21 @@ namespace Pflanzenbau
 		/// int cast truncates -1.9 to -1), so 0.0123. Zero returns early because Log10(0) is
 		/// -infinity.
 		/// </summary>
-		public static double Round(double v, int d)
+		public static double Round(double v, int d = 3)
 		{
 			if (v == 0) return v;
 
 			double factor = Math.Pow(10, d - (int)Math.Log10(Math.Abs(v)) - 1);
 			return Math.Round(v * factor) / factor;
+		}
+
+		/// <summary>
+		/// Litres of an amount given in the unit einheitId (volume units by their factor to litres); 0 for other units.
+		/// </summary>
+		public static double ConvertToLiter(double menge, string einheitId)
+		{
+			var einheit = DataRetriever.GetEinheiten().FirstOrDefault(e => e.Id == einheitId);
+			return einheit?.Art == Data.EinheitenArt.volumen ? menge * einheit.Faktor : 0;
 		}
 
 		/// <summary>
@@ -342,6 +351,7 @@ namespace Pflanzenbau
 
 		public void RestFlächenAngeben()
 		{
+			teilflächeForm = null; // built anew each round from the fields now in progress
 			Open(ref teilflächeForm, () => new TeilflächeForm(this));
 
 			// A suggestion is only given when exactly one field is in progress, since then the

@@ -99,12 +99,12 @@ namespace Pflanzenbau
             int anzahl = DataRetriever.GetCurrentSchläge().Count();
             double ha = DataRetriever.GetCurrentSchläge().Sum(s => s.Flaeche);
 
-            var item = new LabelItem(Translate.manage_Alle)
+            var item = new LabelItem(Translate.Alle)
             {
                 LongSummary = true
             };
             item.SetSummaries(new string[] {
-                Translate.manage_Anzahl + ": " + anzahl.ToString(),
+                Translate.Anzahl + ": " + anzahl.ToString(),
                 Translate.Fläche + ": " + DomainValue.FormatHektar(ha) + " " + Translate.ha});
             form.Insert(0, item);
         }

@@ -23,7 +23,7 @@ namespace Pflanzenbau
         {
             var legend = new List<ColoredLegendEntry>();
 
-            var currentFields = DataRetriever.GetCurrentSchlägeWithGrenze();
+            var currentFields = DataRetriever.ManagementData == null ? new List<Schlag>() : DataRetriever.GetCurrentSchlägeWithGrenze();
             Map.Place place;
             var places = new List<Map.Place>();
             foreach (var e in currentFields)

@@ -16,18 +16,13 @@ namespace Pflanzenbau
 
         private static SimpleStorage storage = SimpleStorage.EditGroup("Preferences");
         /// <summary>
-        /// Falls back to the older "SchlagkartenSortierung" key when "MapDestination" was never
-        /// written. An unparseable stored value yields Karteikarte instead of throwing.
+        /// A missing or unparseable stored value yields Karteikarte instead of throwing.
         /// </summary>
         public static Option Value
         {
             get
             {
                 string value = storage.Get("MapDestination");
-                if (value == null)
-                {
-                    value = storage.Get("SchlagkartenSortierung");
-                }
                 if (value != null)
                 {
                     try
@@ -43,7 +38,6 @@ namespace Pflanzenbau
             }
             set
             {
-                // Writes only the new key, so the fallback is used only until the first save.
                 storage.Put("MapDestination", value.ToString());
             }
         }

@@ -102,21 +102,21 @@ namespace Pflanzenbau
             // No unit or an hours unit gives an operating-time field. A piece unit gives a count
             // field. t_Kms gives no second field and makes the area field the main unit. Any other
             // unit throws.
-            if (leistung == null || leistung.Art == EinheitenArt.Stunden)
+            if (leistung == null || leistung.Art == EinheitenArt.zeit)
             {
                 AdditionalRessource = new Pflanzenbau.Dokumentation.TimeRessource(Translate.Einsatzzeit);
                 AdditionalRessource.ValueChanged += UpdateSummary;
                 Add(AdditionalRessource.CreateUI());
                 return;
             }
-            if (leistung.Art == EinheitenArt.Stück)
+            if (leistung.Art == EinheitenArt.anzahl)
             {
-                AdditionalRessource = new OtherRessource(Translate.Anzahl, leistung.Name.Translate());
+                AdditionalRessource = new Pflanzenbau.Dokumentation.OtherRessource(Translate.Anzahl, leistung.Name.Translate());
                 AdditionalRessource.ValueChanged += UpdateSummary;
                 Add(AdditionalRessource.CreateUI());
                 return;
             }
-            if (leistung.Art == EinheitenArt.t_Kms)
+            if (leistung.Art == EinheitenArt.fläche)
             {
                 (ArealRessource as Pflanzenbau.Dokumentation.ArealRessource).IsMainLeistungseinheit = true;
                 return;

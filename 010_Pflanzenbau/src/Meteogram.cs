@@ -21,7 +21,8 @@ namespace Pflanzenbau
 			SharedApp.Context.StartActivity(intent);
 		}
 
-		readonly string meteogramBaseUrl = @"https://weather.example/agro-meteogram/lat={0}&lon={1}";
+		public static string Host { get; set; } = "https://weather.example";
+		string meteogramBaseUrl => Host + "/agro-meteogram/lat={0}&lon={1}";
 		readonly CultureInfo cultureInfo = new CultureInfo("en-US");
 		Form parentForm;
 		public Meteogram (Form parentForm)

@@ -139,7 +139,7 @@ namespace Pflanzenbau
             if (neqativeMittelValuePerHa != null && neqativeMittelValuePerHa.Any())
             {
                 BrabeTia.SharedApp.Screen.ShowAlertMessage(Translate.ZuVielVerbrauchsmittelAngegeben,
-                    string.Format(Translate.BitteReduzierenSieDieGesamtmengeDesVerbrauchsmittelsX, neqativeMittelValuePerHa.First().Mittel.Name));
+                    string.Format(Translate.BitteReduzierenSieDieMengeProHektarDesVerbrauchsmittelsX, neqativeMittelValuePerHa.First().Mittel.Name));
 
                 return false;
             }

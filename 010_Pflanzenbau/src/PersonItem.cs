@@ -111,32 +111,32 @@ namespace Pflanzenbau
             var leistungseinheit = personReference.Leistungseinheit;
             // A length unit adds an area input; time or no unit adds working time; count and
             // quantity add a numeric input with the unit name.
-            if (leistungseinheit != null && leistungseinheit.Art == EinheitenArt.Length)
+            if (leistungseinheit != null && leistungseinheit.Art == EinheitenArt.fläche)
             {
                 ArealRessource = new ArealRessource();
                 ArealRessource.ValueChanged += UpdateSummary;
                 Add(ArealRessource.CreateUI());
             }
 
-            if (leistungseinheit == null || leistungseinheit.Art == EinheitenArt.Time)
+            if (leistungseinheit == null || leistungseinheit.Art == EinheitenArt.zeit)
             {
                 AdditionalRessource = new TimeRessource(Translate.Arbeitszeit);
                 AdditionalRessource.ValueChanged += UpdateSummary;
                 Add(AdditionalRessource.CreateUI());
             }
-            else if (leistungseinheit.Art == EinheitenArt.Count)
+            else if (leistungseinheit.Art == EinheitenArt.anzahl)
             {
                 AdditionalRessource = new OtherRessource(Translate.Anzahl, leistungseinheit.Name.Translate());
                 AdditionalRessource.ValueChanged += UpdateSummary;
                 Add(AdditionalRessource.CreateUI());
             }
-            else if (leistungseinheit.Art == EinheitenArt.Quantity)
+            else if (leistungseinheit.Art == EinheitenArt.masse || leistungseinheit.Art == EinheitenArt.volumen)
             {
                 AdditionalRessource = new OtherRessource(Translate.Menge, leistungseinheit.Name.Translate());
                 AdditionalRessource.ValueChanged += UpdateSummary;
                 Add(AdditionalRessource.CreateUI());
             }
-            else if(leistungseinheit.Art == EinheitenArt.Length)
+            else if(leistungseinheit.Art == EinheitenArt.fläche)
             {
                 (ArealRessource as Pflanzenbau.Dokumentation.ArealRessource).IsMainLeistungseinheit = true;
             }

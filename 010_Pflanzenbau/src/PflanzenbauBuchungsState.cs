@@ -7,6 +7,7 @@ using Pflanzenbau.Data;
 using ManagementBase;
 using ManagementBase.Data;
 using TinyIoC;
+using PerpetualEngine;
 
 using AppTranslate = BrabeTia.Translate;
 using static System.FormattableString;

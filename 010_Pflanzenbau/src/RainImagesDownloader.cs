@@ -55,10 +55,14 @@ namespace Pflanzenbau
                     HttpClient httpClient = new HttpClient();
 
                     var response = await httpClient.GetAsync(imageUrl);
+                    // A frame that is not available is left out, so the others still animate.
+                    if (response.StatusCode != HttpStatusCode.OK)
+                        continue;
                     var dateTime = GetDateTimeFromRadarImageUrl(imageUrl);
                     var date = dateTime.Date.ToString("yyyyMMdd");
-                    // Files are named by the UTC date and time read from the URL, e.g.
-                    // "20240101_1405.png", so sorting by name gives time order.
+                    // Files are named by the local date and time read from the URL, e.g.
+                    // "20240101_1405.png", so sorting by name gives time order and the label
+                    // shows local time.
                     var time = dateTime.TimeOfDay.ToString("hhmm");
 
                     var fileNameEnding = $"{date}_{time}.png";
@@ -66,9 +70,7 @@ namespace Pflanzenbau
                     IFile file = await folder.CreateFileAsync(fileNameEnding, CreationCollisionOption.ReplaceExisting);
                     using (var fileHandler = await file.OpenAsync(FileAccess.ReadAndWrite))
                     {
-                        // A non-OK response still writes a one-byte placeholder file, so every URL
-                        // yields a file.
-                        var bytes = response.StatusCode == HttpStatusCode.OK ? await httpClient.GetByteArrayAsync(imageUrl) : new byte[] { 0xFF };
+                        var bytes = await response.Content.ReadAsByteArrayAsync();
 
                         await fileHandler.WriteAsync(bytes, 0, bytes.Length);
                     }
@@ -194,9 +196,6 @@ namespace Pflanzenbau
                     while (imageUrls.Count < imageUrlCountGoal)
                     {
                         recentUrlTime = recentUrlTime.Add(timeAdd);
-                        // The guessed time is local here while the parser reads URL timestamps as
-                        // UTC, so padded URLs are built from a shifted clock unless the device
-                        // runs on UTC.
                         var radarImageUrl = BuildRadarImageUrl(recentUrlTime);
                         imageUrls.Add(radarImageUrl);
                     }
@@ -244,10 +243,12 @@ namespace Pflanzenbau
 
         public static string BuildRadarImageUrl(DateTime dateTime)
         {
+            // The URLs carry UTC, the times computed here are local.
+            dateTime = dateTime.ToUniversalTime();
             var date = dateTime.Date.ToString("yyyyMMdd");
             var time = dateTime.TimeOfDay.ToString("hhmm");
 
-            return $"https://static.meteoblue.com/pub/radar/{date}/RADAR_de_gmap_{time}.png";
+            return $"{RadarHost}/pub/radar/{date}/RADAR_de_gmap_{time}.png";
         }
 
         /// <summary>
@@ -279,6 +280,7 @@ namespace Pflanzenbau
             return localTime;
         }
 
-        private readonly Uri precipitationRadarUrl = new Uri("https://static.meteoblue.com/pub/radar/RADAR_gmap_de.json");
+        public static string RadarHost { get; set; } = "https://static.meteoblue.com";
+        private Uri precipitationRadarUrl => new Uri(RadarHost + "/pub/radar/RADAR_gmap_de.json");
     }
 }

@@ -32,7 +32,7 @@ namespace Pflanzenbau {
     /// tap.
     /// </summary>
     public void Update() {
-      schläge = DataRetriever.GetCurrentSchlägeWithGrenze();
+      schläge = DataRetriever.ManagementData == null ? new List<Schlag>() : DataRetriever.GetCurrentSchlägeWithGrenze();
       // Labels show the field number instead of the name when sorting is by number.
       switchNameAndNumber = SharedPflanzenbauApp.SchlagSortierung.Value == SchlagSortierung.Option.ByNumber;
 
@@ -67,7 +67,7 @@ namespace Pflanzenbau {
 
       // The field record cannot be shown before it is loaded, so a notice form replaces the search
       // result.
-      if (ManagementBase.SharedManagementApp.Instance.DataCenter.Kartei == null && MapDestination.Value == MapDestination.Option.Schlagkartei) {
+      if (ManagementBase.SharedManagementApp.Instance.DataCenter.Kartei == null && MapDestination.Value == MapDestination.Option.Karteikarte) {
         results = new Form(Translate.Schlagkartei);
         results.Add(new LabelItem(Translate.SchlagkarteiNochNichtGeladen));
       } else {

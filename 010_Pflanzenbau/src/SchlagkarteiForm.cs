@@ -34,8 +34,7 @@ namespace Pflanzenbau
 			this.schlagSortierung = schlagSortierung;
 			SetSchlagkartei(schlagkartei);
 
-			// Unsubscribed in OnExit, so a new Kartei after leaving the form no longer rebuilds
-			// it.
+			// Kept for the app's lifetime, so a new Kartei rebuilds the form also after it was left.
 			MessageBus.OnNewKartei += SetSchlagkartei;
 			Enter += OnEnter;
 			Exit += OnExit;
@@ -61,7 +60,6 @@ namespace Pflanzenbau
 		void OnExit()
 		{
 			schlagSortierung.ValueChanged -= UpdateSortierung;
-			MessageBus.OnNewKartei -= SetSchlagkartei;
 		}
 
 		/// <summary>
@@ -84,7 +82,7 @@ namespace Pflanzenbau
 		{
 			try
 			{
-				if (schlagkartei == null)
+				if (firm == null)
 					return;
 				UpdateAktuellerSchlag();
 			}
@@ -108,13 +106,14 @@ namespace Pflanzenbau
 			Clear(); // FormItems have to be recreated anyway, because Names have changed.
 			schlagkartei = newSchlagkartei;
 
-			// Without a Kartei or current harvest year only a placeholder is shown; firm stays as
-			// before, so Update relies on the items built last time.
+			// Without a Kartei or current harvest year only a placeholder is shown; without firm,
+			// Update and the location updates do nothing.
 			if (newSchlagkartei == null || newSchlagkartei.AktuellesErntejahr == null)
 			{
+				firm = null;
 				Add(new LabelItem(Translate.KeineSchlagkarteiDatenVorhanden));
 
-				Backend backend = ManagementBase.SharedManagementApp.Instance.DataCenter.ActiveBackend;
+				ManagementBase.Backends.Backend backend = ManagementBase.SharedManagementApp.Instance.DataCenter.ActiveBackend;
 				if (backend != null && backend.UpdateInProgress)
 					Add(new LabelItem(Translate.DownloadingDotDotDot));
 

@@ -5,9 +5,6 @@ using BrabeTia;
 using BrabeTia.InputForm;
 
 using Pflanzenbau.Data;
-// using Pflanzenbau.Rest;
-
-// using PerpetualEngine.SimpleLocation;
 
 using Translate = Pflanzenbau.Translate;
 

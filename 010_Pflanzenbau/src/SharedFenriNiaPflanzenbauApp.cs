@@ -103,7 +103,7 @@ namespace Pflanzenbau
             };
             
             SharedApp.Analytics.LogEvent("app_settings", "sort_by",
-                SchlagSortierung.Value == SchlagSortierung.Options.Name ? "name" : "number");
+                SchlagSortierung.Value == SchlagSortierung.Option.ByName ? "name" : "number");
             // "initial" is true only for this first log; foreground re-entries log false.
             LogEventActiveUsage(true);
             
@@ -205,6 +205,7 @@ namespace Pflanzenbau
         protected override void SetupAfterDataCenter()
         {
             base.SetupAfterDataCenter();
+            new FenriNiaBackendMigrator(new ManagementBase.Migration.FenriNiaBackendVersionPersistence()).Upgrade();
             (DataCenter.Backends.FirstOrDefault(b => b is FenriNiaBackend) as FenriNiaBackend).CreateAdditionalUpdater =
                 CreateFenriniaPlanbuchungsUpdater;
         }

@@ -15,6 +15,8 @@ using BrabeTia.IssueReporting;
 using BrabeTia.InputForm;
 using Pflanzenbau.Dokumentation;
 using Pflanzenbau.DocumentationPlugins;
+using Pflanzenbau.Migration;
+using ManagementBase.Migration;
 
 namespace Pflanzenbau
 {
@@ -102,7 +104,7 @@ namespace Pflanzenbau
         protected override Func<string, Kartei> KarteiDeserializer =>
             (source => JsonConvert.DeserializeObject<Schlagkartei>(source));
         
-        protected override string KopplungsAnleitung => Translate.KopplungsAnleitungMIVIVELNET;
+        protected override string KopplungsAnleitung => ManagementBase.Translate.KopplungsAnleitungMIVIVELNET;
 
         protected override TestBackend CreateTestBackend() => new PflanzenbauTestBackend(new TestBackendSettings());
 
@@ -118,6 +120,8 @@ namespace Pflanzenbau
         protected override void SetupAfterDataCenter()
         {            
             base.SetupAfterDataCenter();
+            new ManagementMigrator(new ManagementDataVersionPersistence(), ManagementDataPersistence).Upgrade();
+            new FieldCardMigrator(new MigratorVersionPersistence("kartei"), FieldCardPersistence).Upgrade();
             Planbucher.Setup();
 
             var desktopBackend = DataCenter.Backends.FirstOrDefault(b => b is DesktopBackend) as DesktopBackend;
@@ -199,8 +203,8 @@ namespace Pflanzenbau
                 Screen.Replace(null, new AnalyseForm());
             }
 
-            Screen.Replace(null, new PflanzenbauEinstellungsForm { Icon = AppIcon.icon_einstellungen });
-            Screen.SwitchTo(Translate.Dokumentationen, false);                       
+            Screen.Replace(null, new Settings.PflanzenbauEinstellungsForm { Icon = AppIcon.icon_einstellungen });
+            Screen.SwitchTo(ManagementBase.Translate.Dokumentationen, false);                       
         }
 
         private StandortForm CreateStandortForm()

@@ -45,8 +45,8 @@ namespace Pflanzenbau
                         double rest = sref.BearbeitungsFlaecheInHa - fertig.Value;
                         lbl.Summary = $"{Translate.Rest}: {ElledorController.Round((rest > 0) ? rest : 0 , 3)} {Translate.ha}";
                     };
-                    // Starts from the status's remaining area.
-                    fertig.Value = status.Restfläche;
+                    // Starts from the area completed in earlier rounds.
+                    fertig.Value = sref.BearbeitungsFlaecheInHa - status.Restfläche;
                     AddAll(lbl, fertig);
                     AddSpacing();
                 }
@@ -54,7 +54,7 @@ namespace Pflanzenbau
             FormActionItems.Add(new ActionItem(Translate.ElledorFertig, controller.TeilflächeFertigstellen, false) { Icon = AppIcon.check_dark });
         }
         /// <summary>
-        /// Setzt die die je FormItem vergebene Restmenge auf den übergebenen Wert.
+        /// Setzt die fertiggestellte Fläche des (einzigen) Schlags in Arbeit auf den übergebenen Wert.
         /// </summary>
         public void SetRestMenge(double amount)
         {

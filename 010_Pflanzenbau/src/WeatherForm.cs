@@ -24,7 +24,8 @@ namespace Pflanzenbau
         /// sessions.
         /// </summary>
         static SimpleStorage storage = SimpleStorage.EditGroup("Weather");
-        string meteogramBaseUrl = "http://weather.farmportal.example/agro-meteogram/lat={0}&lon={1}";
+        public static string MeteogramHost { get; set; } = "http://weather.farmportal.example";
+        string meteogramBaseUrl => MeteogramHost + "/agro-meteogram/lat={0}&lon={1}";
 
         CultureInfo cultureInfo = new CultureInfo("en-US");
 

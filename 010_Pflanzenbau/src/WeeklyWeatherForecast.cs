@@ -82,7 +82,8 @@ div {
     color: #469ad9;
 }";
 
-        private string weatherForecastSevenDayBaseUrl = "http://weather.zalmetra.example/weekly-forecast/lat={0}&lon={1}";
+        public static string Host { get; set; } = "http://weather.zalmetra.example";
+        private string weatherForecastSevenDayBaseUrl => Host + "/weekly-forecast/lat={0}&lon={1}";
 
         /// <summary>
         /// Fixed en-US culture makes coordinates use a dot decimal separator; a comma from a German

@@ -143,7 +143,7 @@ namespace Pflanzenbau
 			// inside it.
 			if(demoModus && zeitraum.IsDynamic)
 			{
-				zeitraum = new TimePeriod(zeitraum.Duration, new DateTime(2016, 4, 15));
+				zeitraum = new TimePeriod(zeitraum.Duration, new DateTime(2021, 4, 30));
 				timeSelection.Current = zeitraum;
 			}
 
@@ -164,7 +164,7 @@ namespace Pflanzenbau
 			TimePeriod zeitraum = timeSelection.Current;
 
 			// Hier werden Karten mit Früchten und den ausgewählten Filters zusammen genommen
-			var kartenWithFrucht = AktuelleKarten.Where(fruchtSelection.KartenFilter);
+			var kartenWithFrucht = AktuelleKarten.Where(sorteSelection.GetKartenFilter(fruchtSelection.KartenFilter));
 
 			// Hier sollen die Karten, die gefiltert wurden und Infos haben, zusammen genommen werden
 			var filterdKarten = GetFilterdKartenFromZeitraumAndInfos(kartenWithFrucht, zeitraum, produktSelection.CurrentSelection.Name);

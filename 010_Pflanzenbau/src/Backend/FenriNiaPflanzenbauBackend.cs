@@ -29,6 +29,7 @@ namespace Pflanzenbau.Backend
         public FenriNiaCredentials Credentials => credentials ?? (credentials = new FenriNiaCredentials(accountName));
         public Configuration Config;
         FenriNiaConnectionInformation connectionInformation = new FenriNiaConnectionInformation();
+        bool stammdatenHandlersRegistered;
 
 
         public FenriNiaPflanzenbauBackend(Configuration configuration)
@@ -160,8 +161,10 @@ namespace Pflanzenbau.Backend
             convertToObject: (string json) => Config.ConvertStammdaten(json)
             );
 
-            // Handlers are registered each time this runs, so repeated InitUpdaters calls add more
-            // handlers.
+            // The handlers are registered once; a later InitUpdaters (after a new login) reuses them.
+            if (!stammdatenHandlersRegistered)
+            {
+            stammdatenHandlersRegistered = true;
             MessageBus.Register(
                 new OperationStateChangedConfig()
                 .IsImport()
@@ -187,6 +190,7 @@ namespace Pflanzenbau.Backend
                     ManagementDataStash.ImportError = true;
                 })
             );
+            }
 
             // With no master data in memory, the next download starts as a full initial load.
             if (ManagementDataStash.Data == null)

@@ -48,7 +48,7 @@ namespace Pflanzenbau.Dokumentation
                 SharedApp.Screen.SwitchTo(ManagementBase.Translate.Dokumentationen, false);
             }
 
-            var form = new Pflanzenbau.Dokumentation.DokumentationsForm(tätigkeit.Name, tätigkeit, schlagId);
+            var form = new Pflanzenbau.DokumentationsForm(tätigkeit.Name, tätigkeit, schlagId);
             SharedApp.Screen.History.Root.Open(form);
         }
     }

@@ -92,7 +92,7 @@ namespace Pflanzenbau.Dokumentation
             // per hectare so only one alert shows.
             if (Menge.MengeGesamt.Value >= 10000000000)
             {
-                SharedApp.Screen.ShowAlertMessage(Translate.ZuVielErntegutAngegeben, Translate.BitteReduzierenSieDieGesamtmengeDesSaatguts);
+                SharedApp.Screen.ShowAlertMessage(Translate.ZuVielErntegutAngegeben, Translate.BitteReduzierenSieDieGesamtmengeDesErnteguts);
                 return false;
             }
 

@@ -56,12 +56,6 @@ namespace Pflanzenbau.Dokumentation
         public SaatgutSelection() : base(Translate.Saatgut)
         {
             Menge = new SaatgutMengenInput();
-            // Keeps the per-hectare amount of a built reference in step with the input.
-            Menge.Changed += () =>
-            {
-                if (Reference != null)
-                    Reference.MengeProHa = Menge.MengeProHektar.Value;
-            };
 
             Selection = CreateSortenItem();
 

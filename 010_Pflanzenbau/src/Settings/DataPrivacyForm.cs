@@ -7,7 +7,7 @@ namespace Pflanzenbau.Settings
 {
     public class DataPrivacyForm : LegalForm
     {
-        public DataPrivacyForm() : base(Translate.PrivacyStatement)
+        public DataPrivacyForm() : base(ManagementBase.Translate.Datenschutzerklaerung)
         {
 
         }

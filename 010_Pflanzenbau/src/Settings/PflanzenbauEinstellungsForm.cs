@@ -6,10 +6,9 @@ using PerpetualEngine;
 using PerpetualEngine.Storage;
 using ManagementBase;
 using BrabeTia.InputForm;
-// using PerpetualEngine.SimpleStorage;
 using Pflanzenbau.DocumentationPlugins;
-// using SimpleLocation;
 using RainometerLib;
+using Newtonsoft.Json.Linq;
 
 namespace Pflanzenbau.Settings
 {
@@ -17,7 +16,7 @@ namespace Pflanzenbau.Settings
 	/// Settings screen; item order here is the order shown, and plugin settings always come after
 	/// the built-in groups and before the about group.
 	/// </summary>
-	public class PflanzenbauEinstellungsForm : Form
+	public class PflanzenbauEinstellungsForm : EinstellungsForm
 	{
 		private SingleSelectionItem schlagkartenSortierungSelection;
 		private SingleSelectionItem schlagAuswahlAktion;
@@ -26,7 +25,7 @@ namespace Pflanzenbau.Settings
 
 		WeatherForm WeatherForm => SharedApp.Screen.GetRootForm( Translate.WeatherForecast ) as WeatherForm;
 
-		public PflanzenbauEinstellungsForm() : base( ManagementBase.Translate.Einstellungen )
+		public PflanzenbauEinstellungsForm()
 		{
 			if ( SharedManagementApp.Instance.IsTestUser() )
 			{
@@ -191,6 +190,8 @@ namespace Pflanzenbau.Settings
 					fixedLocation.Enabled = false;
 
 					var fixedPosition = WeatherForm.FixedLocation ?? new SimplePosition( LocationManager.LastLocation.Latitude, LocationManager.LastLocation.Longitude );
+					if ( fixedPosition.ToString() == "" )
+						await NameByGeocoding( fixedPosition );
 
 					fixedLocation.Summary = fixedPosition.ToString();
 					WeatherForm.FixedLocation = fixedPosition;
@@ -210,6 +211,19 @@ namespace Pflanzenbau.Settings
 			{
 				fixedLocation.Summary = "";
 				WeatherForm.FixedLocation = null;
+			}
+		}
+
+		/// <summary>Fills Street and City from the geocoding service; the place stays unnamed when that fails.</summary>
+		static async Task NameByGeocoding( SimplePosition position )
+		{
+			try
+			{
+				LocationParser.ParseLocationData( JObject.Parse( await Downloader.RequestLocationDataAsync( position ) ), position );
+			}
+			catch ( Exception e )
+			{
+				Report.Warning( "Geocoding the weather place failed", e );
 			}
 		}
 
@@ -262,11 +276,6 @@ namespace Pflanzenbau.Settings
 			};
 
 			Add( gpsSchlagerkennung );
-		}
-
-		protected void AddKopplungsGroup()
-		{
-			Add( SharedManagementApp.Instance.DataCenter.ActiveBackend.KopplungsGroup );
 		}
 	}
 }
