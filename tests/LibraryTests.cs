@@ -17,22 +17,10 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Starts the stub server (dispatcher and rainometer replacements) once on a free port.</summary>
-	public class StubServerFixture : IDisposable
+	/// <summary>The stub server (tests/AppHost.cs), started once for the whole run.</summary>
+	public class StubServerFixture
 	{
-		public readonly string BaseUrl;
-
-		public StubServerFixture()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			StubServer.Server.Start(port);
-			BaseUrl = "http://127.0.0.1:" + port;
-		}
-
-		public void Dispose() => StubServer.Server.Stop();
+		public readonly string BaseUrl = AppHost.ServerUrl;
 	}
 
 	public class LibraryTests : IClassFixture<StubServerFixture>

@@ -270,8 +270,11 @@ namespace Pflanzenbau
         {
             this.OffenePflanzenbauBuchung = buchung;
             if (this.OffenePflanzenbauBuchung.IsRunning)
+            {
                 this.Details.DatumDauer.Resume(
                     (DateTime)this.OffenePflanzenbauBuchung.Timer_ResumeTime);
+                OnTaskStarted(); // the Start/Stop action was labelled before the timer resumed
+            }
             Maschinen.NonDeletableMachineIds = this.OffenePflanzenbauBuchung.NonDeletableMachineIds;
         }
 
