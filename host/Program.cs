@@ -58,8 +58,9 @@ namespace Host
 				case "no": screen.AnswerAlert(false); break;
 				case "usb": Pflanzenbau.UsbCableStateHandler.PlatformPlugged = p[1] == "on"; Platform.UsbCable.CheckBatteryState(); break;
 				case "notification": Notification.Open(Notification.Shown[int.Parse(p[1])]); break;
+				case "maptap": ((MapForm)screen.Form).Map.TapAt(new BrabeTia.Geo.Coordinate(Num(p[1]), Num(p[2]))); break;
 				case "wait": Thread.Sleep(TimeSpan.FromSeconds(Num(p[1]))); break;
-				default: Console.WriteLine("! commands: tap N | enter N VALUE | back | menu N|NAME | pos LAT LON | yes | no | usb on|off | notification N | wait SECONDS | quit"); break;
+				default: Console.WriteLine("! commands: tap N | enter N VALUE | back | menu N|NAME | pos LAT LON | yes | no | usb on|off | notification N | maptap LAT LON | wait SECONDS | quit"); break;
 			}
 		}
 
@@ -76,6 +77,11 @@ namespace Host
 				Row(action, "  [", "]");
 			foreach (var item in form)
 				Item(item, "  ");
+			if (form is MapForm map)
+				foreach (var line in map.Map.Describe())
+					Console.WriteLine("  map: " + line);
+			for (int i = 0; i < Notification.Shown.Count; i++)
+				Console.WriteLine($"  notification {i}: {Notification.Shown[i].Text}");
 		}
 
 		static void Item(FormItem item, string indent)
