@@ -12,6 +12,7 @@ namespace Host
 	public static class Program
 	{
 		static List<FormItem> rows = new List<FormItem>();
+		static List<FormItem> groups = new List<FormItem>();
 
 		public static int Main(string[] args)
 		{
@@ -49,7 +50,7 @@ namespace Host
 			var screen = SharedApp.Screen;
 			switch (p[0])
 			{
-				case "tap": rows[int.Parse(p[1])].Tap(); break;
+				case "tap": (p[1].StartsWith("g") ? groups[int.Parse(p[1].Substring(1))] : rows[int.Parse(p[1])]).Tap(); break;
 				case "enter": if (!rows[int.Parse(p[1])].Input(p.Length > 2 ? p[2] : "")) Console.WriteLine("! not taken"); break;
 				case "back": screen.Form?.Close(); break;
 				case "menu": screen.SwitchTo(int.TryParse(p[1], out var i) ? screen.RootForms.ElementAt(i).Name : string.Join(" ", p.Skip(1)), false); break;
@@ -60,7 +61,7 @@ namespace Host
 				case "notification": Notification.Open(Notification.Shown[int.Parse(p[1])]); break;
 				case "maptap": ((MapForm)screen.Form).Map.TapAt(new BrabeTia.Geo.Coordinate(Num(p[1]), Num(p[2]))); break;
 				case "wait": Thread.Sleep(TimeSpan.FromSeconds(Num(p[1]))); break;
-				default: Console.WriteLine("! commands: tap N | enter N VALUE | back | menu N|NAME | pos LAT LON | yes | no | usb on|off | notification N | maptap LAT LON | wait SECONDS | quit"); break;
+				default: Console.WriteLine("! commands: tap N|gN | enter N VALUE | back | menu N|NAME | pos LAT LON | yes | no | usb on|off | notification N | maptap LAT LON | wait SECONDS | quit"); break;
 			}
 		}
 
@@ -68,6 +69,7 @@ namespace Host
 		{
 			var screen = SharedApp.Screen;
 			rows.Clear();
+			groups.Clear();
 			Console.WriteLine("== " + string.Join(" | ", screen.RootForms.Select((f, i) => i + ":" + f.Name)));
 			var form = screen.Form;
 			if (form == null)
@@ -90,7 +92,8 @@ namespace Host
 				return;
 			if (item is GroupItem group)
 			{
-				Console.WriteLine(indent + "-- " + (group.Header ?? group.Name));
+				groups.Add(group);
+				Console.WriteLine($"g{groups.Count - 1,2}{indent}-- " + (group.Header ?? group.Name));
 				foreach (var child in group)
 					Item(child, indent + "  ");
 				return;

@@ -26,7 +26,7 @@ public class DeepLinkConsumer
             await Task.Delay(100);
         }
         SharedApp.Screen.SwitchTo(0, animate: true);
-        (SharedApp.Screen.Form as SegmentForm).SwitchToIndex(1);
+        (SharedApp.Screen.Form as SegmentForm)?.SwitchToIndex(1);
         SharedApp.Analytics.LogEvent("notification_clicked", "planned", true);
     }
 }

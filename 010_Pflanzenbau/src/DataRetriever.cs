@@ -437,6 +437,11 @@ namespace Pflanzenbau
                 stammdatenCache.Add(stammdatum as Frucht);
                 ManagementData.Fruechte.Add(stammdatum as Frucht);
             }
+            else if (stammdatum is Betrieb)
+            {
+                stammdatenCache.Add(stammdatum as Betrieb);
+                ManagementData.Betriebe.Add(stammdatum as Betrieb);
+            }
             else
             {
                 throw new Exception(stammdatum.GetType() + " is not supported");

@@ -34,7 +34,7 @@ namespace Pflanzenbau
 		private void UpdateSelection()
 		{
 			// Restores the remembered year if it is still among the options, otherwise falls back
-			// to the first option.
+			// to the default year or the first option.
 			if (!Select(persistence.Value))
 			{
 				SetDefaultSelection();
@@ -56,9 +56,12 @@ namespace Pflanzenbau
 			return false;
 		}
 
+		/// <summary>The year chosen when none is remembered, if it is among the options (e.g. the current one).</summary>
+		public string DefaultErntejahr;
+
 		protected virtual void SetDefaultSelection()
 		{
-			SelectableItem selectableItem = this.OfType<SelectableItem>().FirstOrDefault();
+			SelectableItem selectableItem = this.OfType<SelectableItem>().FirstOrDefault(i => i.Name == DefaultErntejahr) ?? this.OfType<SelectableItem>().FirstOrDefault();
 			if (selectableItem != null)
 			{
 				selectableItem.Selected = true;

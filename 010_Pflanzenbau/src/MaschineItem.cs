@@ -100,7 +100,7 @@ namespace Pflanzenbau
 
             var leistung = machineReference.Leistungseinheit;
             // No unit or an hours unit gives an operating-time field. A piece unit gives a count
-            // field. t_Kms gives no second field and makes the area field the main unit. Any other
+            // field. An area unit gives no second field and makes the area field the main unit. Any other
             // unit throws.
             if (leistung == null || leistung.Art == EinheitenArt.zeit)
             {

@@ -34,8 +34,7 @@ namespace Pflanzenbau
         #region Überschriebene Felder
 
         /// <summary>
-        /// Throws if the activity id no longer resolves, because Name is read from the lookup
-        /// result without a null check.
+        /// An activity id that no longer resolves gives the name of TaskManagement.UnknownActivity.
         /// </summary>
         public override string Name => DataRetriever.GetTätigkeit(Data.TaetigkeitId).Name;
 

@@ -5,6 +5,8 @@ namespace Pflanzenbau
 {
     public class PlannedDocumentationNotification
     {
+        /// <summary>The app's instance; the planned group tells it when it is shown or hidden.</summary>
+        public static PlannedDocumentationNotification Current { get; private set; }
         User user;
         /// <summary>
         /// While the planned group is shown, no notifications are scheduled for new bookings.
@@ -14,6 +16,7 @@ namespace Pflanzenbau
         public PlannedDocumentationNotification(User user)
         {
             this.user = user;
+            Current = this;
         }
 
         public void NewPlannedDocumentationsReceived(List<PflanzenbauPlanbuchung> items)

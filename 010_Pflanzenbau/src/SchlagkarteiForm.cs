@@ -50,6 +50,8 @@ namespace Pflanzenbau
 		void OnEnter()
 		{
 			schlagSortierung.ValueChanged += UpdateSortierung;
+			// The sort order may have changed in the settings before this form was first entered.
+			Update();
 		}
 
 		void UpdateSortierung(SchlagSortierung.Option option)
@@ -185,6 +187,7 @@ namespace Pflanzenbau
 
 		void RefreshErntejahrOptions()
 		{
+			erntejahrSelection.DefaultErntejahr = schlagkartei.AktuellesErntejahr;
 			erntejahrSelection.Update(schlagkartei.GetErntejahre(firm.CurrentSelection.Select(s => s.Name)));
 			erntejahrSelection.UpdateSummary();
 		}

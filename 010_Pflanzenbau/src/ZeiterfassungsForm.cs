@@ -20,7 +20,7 @@ namespace Pflanzenbau
 		readonly LabelItem brutto = new LabelItem(T.Bruttoarbeitszeit);
 		readonly LabelItem pausen = new LabelItem(T.Pausen);
 		readonly LabelItem netto = new LabelItem(T.Nettoarbeitszeit);
-		readonly TextItem tagesnotiz = new TextItem(T.Tagesnotiz, true);
+		readonly TextItem tagesnotiz = new TextItem("", true);
 		readonly ActionItem startAction, pauseAction, endAction;
 
 		public ZeiterfassungsForm() : base(T.Zeiterfassung)

@@ -18,7 +18,8 @@ namespace StubServer
 		static readonly object gate = new object();
 		static JObject config, master, cards, catalog;
 		static JArray tasks;
-		static DateTime loaded, masterChanged, cardsChanged;
+		static DateTime loaded, masterChanged, cardsChanged, catalogLoaded, catalogStamp;
+		static string catalogFile;
 		static readonly List<JObject> operations = new List<JObject>();
 		static readonly string[] nutrients = { "n", "p2o5", "k2o", "mgo", "cao", "s", "b" };
 
@@ -32,11 +33,23 @@ namespace StubServer
 				config = Read(dataDir, "config.json");
 				master = Read(dataDir, "masterdata.json");
 				cards = Read(dataDir, "fieldcards.json");
-				catalog = Read(dataDir, "catalog.json");
+				catalogFile = Path.Combine(dataDir, "catalog.json");
+				catalogStamp = default;
+				ReloadCatalog();
 				tasks = JArray.Parse(File.ReadAllText(Path.Combine(dataDir, "tasks.json")));
 				loaded = masterChanged = cardsChanged = DateTime.UtcNow;
 				operations.Clear();
 			}
+		}
+
+		/// <summary>The catalogue file is read again when it was changed; its undated items count as new from then.</summary>
+		static void ReloadCatalog()
+		{
+			var stamp = File.GetLastWriteTimeUtc(catalogFile);
+			if (stamp == catalogStamp) return;
+			catalog = JObject.Parse(File.ReadAllText(catalogFile));
+			catalogStamp = stamp;
+			catalogLoaded = DateTime.UtcNow;
 		}
 
 		static JObject Read(string dir, string name) => JObject.Parse(File.ReadAllText(Path.Combine(dir, name)));
@@ -55,6 +68,7 @@ namespace StubServer
 			var now = DateTime.UtcNow;
 			lock (gate)
 			{
+				ReloadCatalog();
 				if (p[0] == "fmng" && p[2] == "head" && p.Length == 3)
 					Server.Send(ctx, 200, "", date: now);
 				else if (p[0] == "cropmnp" && p[2] == "masterData" && method == "GET")
@@ -162,7 +176,7 @@ namespace StubServer
 			var items = new JArray();
 			foreach (JObject item in catalog[type])
 			{
-				var created = Time(item["created"], loaded);
+				var created = Time(item["created"], catalogLoaded);
 				var deleted = item.Value<bool?>("deleted") == true;
 				string status;
 				if (since == null)
@@ -260,6 +274,7 @@ namespace StubServer
 			foreach (JObject op in ops)
 			{
 				operations.Add(op);
+				Console.WriteLine("operation received: " + op.ToString(Formatting.None));
 				foreach (JObject task in tasks.Where(t => (string)t["id"] == (string)(op["taskId"] ?? op["id"])))
 				{
 					task["closed"] = true;

@@ -11,6 +11,12 @@ public class MapForm : Form
         map.form = this;
         foreach (var plugin in map.Plugins)
         {
+            // A plugin without an icon has no toggle: its layer is always on (e.g. field borders).
+            if (plugin.Icon == default(char))
+            {
+                plugin.Activate = true;
+                continue;
+            }
             var toggle = plugin.ToggleActionItem;
             if (string.IsNullOrEmpty(toggle.Name))
                 toggle.Name = plugin.GetType().Name;

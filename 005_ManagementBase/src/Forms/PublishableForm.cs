@@ -72,7 +72,7 @@ namespace ManagementBase
 				json[p.Name] = p.GetValue(form) == null ? JValue.CreateNull() : JToken.FromObject(p.GetValue(form));
 			json["Rows"] = new JArray(form.Items.Select(i => i is HeadlineItem
 				? new JArray(i.Name)
-				: new JArray(i.Name, i.Summary)));
+				: new JArray(i.Name, i.Summary ?? i.ValueText)));
 			json.WriteTo(writer);
 		}
 

@@ -32,7 +32,12 @@ namespace Pflanzenbau.Dokumentation
 		public override void Show()
 		{
 			BrabeTia.Notification.Clear(ManagementBase.Translate.NeuePlanbuchungEmpfangen);
+			PlannedDocumentationNotification.Current?.PlannedGroupShown();
+			ParentForm.Hide -= Hidden;
+			ParentForm.Hide += Hidden;
 		}
+
+		void Hidden() => PlannedDocumentationNotification.Current?.PlannedGroupHided();
 
 		protected override void InsertActionItem(BuchungsState buchung, ActionItem item)
 		{

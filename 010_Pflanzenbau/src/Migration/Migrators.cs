@@ -46,7 +46,9 @@ namespace Pflanzenbau.Migration
             switch (version)
             {
                 case 1:
-                    FenriNiaToStammdatenConverter.AddAllUnits(data);
+                    // Load yields null for an unreadable file; the app then starts without it.
+                    if (data != null)
+                        FenriNiaToStammdatenConverter.AddAllUnits(data);
                     break;
             }
         }
@@ -92,6 +94,9 @@ namespace Pflanzenbau.Migration
         /// </summary>
         private void UpdateFruits(Schlagkartei kartei)
         {
+            // Null when the stored file cannot be read (OpenFromFile reports it).
+            if (kartei == null)
+                return;
             kartei.Früchte = kartei.Karten.Select(k => k.aktuelleFrüchteSummary).Distinct().OrderBy(f => f).ToList();
             foreach (var karte in kartei.Karten)
             {
