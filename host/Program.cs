@@ -13,6 +13,8 @@ namespace Host
 	{
 		static List<FormItem> rows = new List<FormItem>();
 		static List<FormItem> groups = new List<FormItem>();
+		static int loggedEvents;
+		static Android.Content.Intent lastIntent;
 
 		public static int Main(string[] args)
 		{
@@ -70,6 +72,12 @@ namespace Host
 			var screen = SharedApp.Screen;
 			rows.Clear();
 			groups.Clear();
+			var events = Firebase.Analytics.FirebaseAnalytics.GetInstance(null).LoggedEvents;
+			lock (events)
+				for (; loggedEvents < events.Count; loggedEvents++)
+					Console.WriteLine("[Analytics] " + events[loggedEvents].Name);
+			if (SharedApp.Context.LastIntent != lastIntent && (lastIntent = SharedApp.Context.LastIntent)?.Data != null)
+				Console.WriteLine("[Opened] " + lastIntent.Data);
 			Console.WriteLine("== " + string.Join(" | ", screen.RootForms.Select((f, i) => i + ":" + f.Name)));
 			var form = screen.Form;
 			if (form == null)
@@ -82,6 +90,8 @@ namespace Host
 			if (form is MapForm map)
 				foreach (var line in map.Map.Describe())
 					Console.WriteLine("  map: " + line);
+			if (SharedApp.CurrentActivity?.Window.Flags.HasFlag(Android.Views.WindowManagerFlags.KeepScreenOn) == true)
+				Console.WriteLine("  screen kept on");
 			for (int i = 0; i < Notification.Shown.Count; i++)
 				Console.WriteLine($"  notification {i}: {Notification.Shown[i].Text}");
 		}

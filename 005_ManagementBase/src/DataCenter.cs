@@ -150,7 +150,7 @@ namespace ManagementBase
 
 			ManagementDataStash.Data = null;
 			ManagementDataStash.ImportError = false;
-			kartei = null;
+			Kartei = null;
 			managementDataPersistence.Clear();
 			fieldCardPersistence.Clear();
 			var app = SharedManagementApp.Instance;

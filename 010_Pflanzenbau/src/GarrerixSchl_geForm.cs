@@ -120,13 +120,10 @@ namespace Pflanzenbau
                     var status = controller.GetFeldStatus(sref);
                     if(status.Restfläche > 0)
                     {
-                        if(n > 0)
-                        {
-                            // A later field that would use up the rest of the tank stops the loop
-                            // and stays unselected.
-                            if((restMenge -= status.Restfläche) <= 0)
-                                break;
-                        }
+                        // Every field uses up tank area; a later field that would use up the
+                        // rest of the tank stops the loop and stays unselected.
+                        if((restMenge -= status.Restfläche) <= 0 && n > 0)
+                            break;
                         item.Selected = true;
                         ++n;
                     }

@@ -99,7 +99,7 @@ namespace Pflanzenbau
 		{
 			// Closing the chooser syncs the entries to its selection: unselected fields are
 			// removed, newly selected ones added.
-			var correspondingSchläge = Chooser.FindSelectedItems ().Select(i => i.Data as Schlag).ToList ();
+			var correspondingSchläge = Chooser.FindSelectedItems ().Select(i => i.Data).OfType<Schlag>().ToList ();
 			foreach (var item in SchlagItems.ToList())
 			{
 				 if (!correspondingSchläge.Any(ss => ss.Id == (item.Data as Schlag).Id))

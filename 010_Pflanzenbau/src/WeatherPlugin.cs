@@ -202,6 +202,7 @@ namespace Pflanzenbau
         public RainPlugin()
             : base(null)
         {
+            Icon = AppIcon.icon_regen;
             downloader = new RainImagesDownloader();
         }
 

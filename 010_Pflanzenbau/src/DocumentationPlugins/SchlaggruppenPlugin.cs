@@ -93,7 +93,7 @@ namespace Pflanzenbau.DocumentationPlugins
                                          item.LongSummary = true; 
                                          // Group area sums field areas; unknown field ids count as
                                          // 0.
-                                         item.Summary = $"{Translate.Fläche}: {DomainValue.FormatHektar(g.SchlagIds.Select(i => DataRetriever.GetSchlag(i)).Sum(s => s == null ? 0 : s.Flaeche))} {Translate.ha}";
+                                         item.Summary = $"{Translate.Fläche}: {DomainValue.FormatHektar(g.SchlagIds.Distinct().Select(i => DataRetriever.GetSchlag(i)).Sum(s => s == null ? 0 : s.Flaeche))} {Translate.ha}";
                                          return item as FormItem;
                                      }));
 

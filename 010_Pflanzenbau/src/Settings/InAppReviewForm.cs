@@ -92,7 +92,7 @@ namespace Pflanzenbau.Settings
             }
 
             Add(dateTimeItem);
-            Add(new ButtonItem("Zeit setzten", () =>
+            Add(new ButtonItem("Zeit setzen", () =>
             {
                 storage.Put(key, dateTimeItem.Value);
                 Close();

@@ -27,7 +27,7 @@ namespace Pflanzenbau.Settings
                 // SwitchTo runs first so Screen.Form is already the form at index 0; the cast
                 // assumes that form is a SegmentForm, then selects its second segment.
                 BrabeTia.SharedApp.Screen.SwitchTo(0, true);
-                (BrabeTia.SharedApp.Screen.Form as BrabeTia.InputForm.SegmentForm).SwitchToIndex(1);
+                (BrabeTia.SharedApp.Screen.Form as BrabeTia.InputForm.SegmentForm)?.SwitchToIndex(1);
             };
             
             Add(switchButton);
