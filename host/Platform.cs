@@ -19,12 +19,19 @@ namespace Host
 			PCLStorage.FileSystem.LocalStoragePath = Path.Combine(storage, "files");
 			Xamarin.Auth.AccountStore.Folder = storage;
 			Android.Content.Res.AssetManager.RootPath = assets;
-			var activity = new Android.App.Activity();
+			// The platform starts the app's main activity, which asks for the runtime permissions.
+			var platform = new Android.App.Activity();
+			platform.StartActivity(new Android.Content.Intent(platform, typeof(BrabeTia.Droid.CasActivity)));
+			var activity = platform.LastActivity;
 			SharedApp.Context = activity;
 			SharedApp.CurrentActivity = activity;
-			LocationManager.PermissionGranted = true;
-			Notification.PermissionGranted = true;
 			UrlOpener.SetContext(activity);
+			// The platform's map view and the views the radar labels live in.
+			activity.Resources.Colors[Pflanzenbau.Droid.Resource.Color.maincolor] = Android.Graphics.Color.Rgb(0x2E, 0x7D, 0x32);
+			for (int i = 0; i < 6; i++)
+				activity.Views[Pflanzenbau.Droid.Resource.Id.timeStamp0 + i] = new Android.Widget.TextView { Visibility = Android.Views.ViewStates.Invisible };
+			BrabeTia.Map.Map.PlatformMapFragment = new Android.Gms.Maps.SupportMapFragment { Activity = activity };
+			BrabeTia.Map.Map.PlatformGoogleMap = new Android.Gms.Maps.GoogleMap();
 			Pelrenia.App.Api.InCab.ServiceProvider.Init();
 			UsbCable = new UsbCableStateHandler();
 			Pelrenia.App.Api.InCab.ServiceProvider.Register<IUsbCableStateHandler>((c, p) => UsbCable);

@@ -76,8 +76,8 @@ namespace Host
 			lock (events)
 				for (; loggedEvents < events.Count; loggedEvents++)
 					Console.WriteLine("[Analytics] " + events[loggedEvents].Name);
-			if (SharedApp.Context.LastIntent != lastIntent && (lastIntent = SharedApp.Context.LastIntent)?.Data != null)
-				Console.WriteLine("[Opened] " + lastIntent.Data);
+			if (SharedApp.Context.LastIntent != lastIntent && (lastIntent = SharedApp.Context.LastIntent) != null)
+				Console.WriteLine("[Opened] " + (lastIntent.Data?.ToString() ?? (SharedApp.Context.LastActivity as Pflanzenbau.Droid.MeteogramActivity)?.MeteogramUrl));
 			Console.WriteLine("== " + string.Join(" | ", screen.RootForms.Select((f, i) => i + ":" + f.Name)));
 			var form = screen.Form;
 			if (form == null)
@@ -90,6 +90,14 @@ namespace Host
 			if (form is MapForm map)
 				foreach (var line in map.Map.Describe())
 					Console.WriteLine("  map: " + line);
+			if (form is MapForm && SharedApp.Context is Android.App.Activity activity)
+			{
+				foreach (var overlay in BrabeTia.Map.Map.PlatformGoogleMap.GroundOverlays.Where(o => o.Visible))
+					Console.WriteLine("  map: overlay " + Path.GetFileName(overlay.Options.Image.Path));
+				var active = activity.Resources.GetColor(Pflanzenbau.Droid.Resource.Color.maincolor);
+				foreach (var label in activity.Views.Values.OfType<Android.Widget.TextView>().Where(v => v.Visibility == Android.Views.ViewStates.Visible))
+					Console.WriteLine("  map: label " + label.Text + ((label.Background as Android.Graphics.Drawables.ColorDrawable)?.Color.Equals(active) == true ? " (active)" : ""));
+			}
 			if (SharedApp.CurrentActivity?.Window.Flags.HasFlag(Android.Views.WindowManagerFlags.KeepScreenOn) == true)
 				Console.WriteLine("  screen kept on");
 			for (int i = 0; i < Notification.Shown.Count; i++)
@@ -115,6 +123,7 @@ namespace Host
 		{
 			rows.Add(item);
 			var text = item.Name + end;
+			if (item is SelectableItem s && s.Style is SelectableItem.SelectionStyle.CheckMark or SelectableItem.SelectionStyle.Switch or SelectableItem.SelectionStyle.CheckBox) text += s.Selected ? " [x]" : " [ ]";
 			if (!string.IsNullOrEmpty(item.ValueText)) text += " = " + item.ValueText;
 			if (!string.IsNullOrEmpty(item.Summary)) text += "  (" + item.Summary.Replace("\n", "; ") + ")";
 			Console.WriteLine($"{rows.Count - 1,3}{indent}{text}");

@@ -27,15 +27,15 @@ namespace Tests
 		{
 			var storage = AppHost.NewStorage();
 			var server = "--server " + AppHost.ServerUrl;
-			var output = AppHost.Run(storage, "menu Wetter; pos 52.27 8.05; menu Einstellungen; menu Wetter; menu Einstellungen; tap 16; wait 2", server);
+			var output = AppHost.Run(storage, "menu Wetter; pos 52.27 8.05; menu Einstellungen; menu Wetter; wait 1; menu Einstellungen; tap 16; wait 2", server);
 			Assert.Contains("Ihr Standort ist nicht bekannt.", After(output, "menu Wetter"));
-			var week = After(output, "menu Wetter", output.IndexOf("> pos"));
+			var week = After(output, "wait 1");
 			Assert.Equal(7, Days(week));
 			Assert.Matches("-?\\d+ &#176;C</div>.*\\d+ km/h</div><div>\\d+ % rh</div>.*\"precipitation\">[\\d.]+ mm<", week);
-			Assert.Contains("Wetterstandort fixieren  (Neumarkt, Osnabrück)", After(output, "wait 2"));
+			Assert.Contains("Wetterstandort fixieren [x]  (Neumarkt, Osnabrück)", After(output, "wait 2"));
 
 			// No position after the restart: the fixed place gives the same week.
-			var fixedPlace = After(AppHost.Run(storage, "menu Wetter", server), "menu Wetter");
+			var fixedPlace = After(AppHost.Run(storage, "menu Wetter; wait 1", server), "wait 1");
 			Assert.Equal(week.Substring(week.IndexOf("<body>")), fixedPlace.Substring(fixedPlace.IndexOf("<body>")));
 
 			// The weather service is away: the app's own message.
@@ -43,7 +43,7 @@ namespace Tests
 			probe.Start();
 			var away = new UriBuilder(AppHost.ServerUrl) { Port = ((IPEndPoint)probe.LocalEndpoint).Port }.Uri.ToString().TrimEnd('/');
 			probe.Stop();
-			var down = After(AppHost.Run(storage, "menu Wetter", "--server " + away), "menu Wetter");
+			var down = After(AppHost.Run(storage, "menu Wetter; wait 1", "--server " + away), "wait 1");
 			Assert.Contains("Die Wettervorhersage konnte nicht geladen werden.", down);
 			Assert.Equal(0, Days(down));
 		}
@@ -111,6 +111,16 @@ namespace Tests
 			Assert.DoesNotContain("Ammonsulfatsalpeter", newRecord);
 			Assert.Contains("[Stopp]", After(output, "tap 3"));
 			Assert.DoesNotContain("Automatische Schlagerkennung", output);
+		}
+
+		[Fact]
+		public void J18_AnalyticsOptInIsKeptAndDecidesWhatIsLogged()
+		{
+			var storage = AppHost.NewStorage();
+			AppHost.RunDemo(storage, "menu Einstellungen; tap 15");
+			var output = AppHost.Run(storage, "menu Karte; tap 3; menu Einstellungen; tap 15; menu Karte; tap 3; tap 3");
+			Assert.Contains("[Analytics] map", After(output, "tap 3"));
+			Assert.DoesNotContain("[Analytics]", output.Substring(output.IndexOf("> tap 15")));
 		}
 
 		[Fact]

@@ -32,6 +32,8 @@ public static class LocationManager
     {
         PermissionGranted = true;
         Console.WriteLine("[Permission] location granted");
+        // The platform answers the request on the activity, as Android does.
+        activity.OnRequestPermissionsResult(requestCode, new string[0], new[] { Android.Content.PM.Permission.Granted });
     }
 
     /// Starts taking positions; the device's current one, if any, is taken at once.

@@ -44,5 +44,7 @@ public static class Notification
     {
         PermissionGranted = true;
         Console.WriteLine("[Permission] notifications granted");
+        // The platform answers the request on the activity, as Android does.
+        activity.OnRequestPermissionsResult(requestCode, new string[0], new[] { Android.Content.PM.Permission.Granted });
     }
 }

@@ -33,6 +33,10 @@ public class Map
 
     public string Name { get; set; }
 
+    /// The platform's map view, handed to the plugins that draw on it (the radar overlays).
+    public static Android.Gms.Maps.SupportMapFragment PlatformMapFragment { get; set; }
+    public static Android.Gms.Maps.GoogleMap PlatformGoogleMap { get; set; }
+
     public IReadOnlyList<Plugin> Plugins => pluginManager.Plugins;
 
     /// The centre of the visible area; null until the map has a position.

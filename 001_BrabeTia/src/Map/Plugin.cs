@@ -58,6 +58,8 @@ public abstract class Plugin
     internal void Attach(Map map)
     {
         this.map = map;
+        mapFragment = Map.PlatformMapFragment;
+        googleMap = Map.PlatformGoogleMap;
         Initialized();
     }
 
