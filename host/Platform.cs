@@ -26,6 +26,7 @@ namespace Host
 			SharedApp.Context = activity;
 			SharedApp.CurrentActivity = activity;
 			UrlOpener.SetContext(activity);
+			Xamarin.Forms.Device.PlatformServices = new FormsPlatform();
 			// The platform's map view and the views the radar labels live in.
 			activity.Resources.Colors[Pflanzenbau.Droid.Resource.Color.maincolor] = Android.Graphics.Color.Rgb(0x2E, 0x7D, 0x32);
 			for (int i = 0; i < 6; i++)

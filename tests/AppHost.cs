@@ -52,5 +52,17 @@ namespace Tests
 			Run(storage, "menu Einstellungen; tap " + DemoRow + "; wait 1; " + script, args);
 
 		const int DemoRow = 6;
+
+		/// The screen the host drew after the command line "> cmd" (its first occurrence from start on).
+		public static string After(string output, string cmd, int start = 0)
+		{
+			int i = output.IndexOf("> " + cmd + "\n", start, StringComparison.Ordinal);
+			Assert.True(i >= 0, "no command " + cmd);
+			i += cmd.Length + 3;
+			int end = output.IndexOf("\n> ", i, StringComparison.Ordinal);
+			return end < 0 ? output.Substring(i) : output.Substring(i, end - i);
+		}
+
+
 	}
 }

@@ -28,7 +28,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J08_WrongPasswordIsRefusedWithAMessage()
+		public void J11_WrongPasswordIsRefusedWithAMessage()
 		{
 			var output = After(AppHost.Run(AppHost.NewStorage(), "menu Einstellungen; enter 2 falsch; tap 3; wait 1", Server), "tap 3");
 			Assert.Contains("-- Fehler beim Login", output);
@@ -36,7 +36,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J08_SignInBringsMasterDataFieldCardsAndPlannedTasks()
+		public void J12_SignInBringsMasterDataFieldCardsAndPlannedTasks()
 		{
 			var output = AppHost.Run(AppHost.NewStorage(), SignIn + "; menu Schlagkartei; menu Dokumentationen; tap 0", Server);
 			Assert.Contains("Betriebe  (Außenstelle Moorwiese, Hof Lindenbach)", After(output, "menu Schlagkartei"));
@@ -65,7 +65,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J12_NewCatalogueItemIsListedAfterSyncAndUsableOnceActivated()
+		public void J13_NewCatalogueItemIsListedAfterSyncAndUsableOnceActivated()
 		{
 			var storage = SignedIn();
 			var file = Path.Combine(StubServer.Server.DataDir, "catalog.json");
@@ -90,7 +90,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_SignOutClearsLocalData()
+		public void J11_SignOutClearsLocalData()
 		{
 			var output = AppHost.Run(SignedIn(), "menu Einstellungen; tap 1; tap 1; yes; wait 1; menu Schlagkartei; menu Dokumentationen", Server);
 			Assert.Contains("Anmeldung starten", After(output, "yes"));
@@ -117,7 +117,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_ReviewPromptAfterAFinishedRecordOpensTheStore()
+		public void J21_ReviewPromptAfterAFinishedRecordOpensTheStore()
 		{
 			var output = AppHost.Run(SignedIn(), "menu Einstellungen; tap 0; tap 1; tap 1; " + NewFertilizing + "; tap g0; tap 5; tap 0; tap 0; wait 1; yes", Server);
 			Assert.Contains("[Alert] Gefällt Ihnen die App?", output);
@@ -125,7 +125,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_AnalyticsEventsAreLoggedOnlyWithTheOptIn()
+		public void J21_AnalyticsEventsAreLoggedOnlyWithTheOptIn()
 		{
 			var storage = AppHost.NewStorage();
 			Assert.DoesNotContain("[Analytics]", AppHost.Run(storage, "menu Einstellungen; tap " + AnalyticsRow));
