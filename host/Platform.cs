@@ -54,6 +54,7 @@ namespace Host
 			WeeklyWeatherForecast.Host = WeatherForm.MeteogramHost = Meteogram.Host = RainImagesDownloader.RadarHost = server;
 			RainometerLib.Downloader.GeocodeHost = RainometerLib.Downloader.WeatherHost = RainometerLib.Downloader.RainHost = server;
 			Pflanzenbau.UserInformation.UserInformerFactory.MessageHost = Pflanzenbau.UserInformation.UserInformerFactory.LocalMessageHost = server;
+			ManagementBase.Backends.DesktopBackend.DispatcherUrl = server;
 		}
 	}
 }

@@ -89,7 +89,7 @@ namespace Tests
 		public void J10_NewMasterDatumIsPickedAtOnceListedInItsChooserAndQueued(string args, string create, string inRecord, string chooser, string listed)
 		{
 			var storage = AppHost.NewStorage();
-			var demo = args == "" ? "menu Einstellungen; tap 6; wait 1" : "menu Einstellungen; tap 1; wait 1";
+			var demo = args == "" ? "menu Einstellungen; tap 6; wait 1" : "menu Einstellungen; tap 3; wait 1";
 			// A new "Gülle ausbringen", or for the CAS variant a new "Aussaat" (its seed chooser: crop, then variety).
 			var record = args == "" ? "menu Dokumentationen; tap 0; tap 2; " : "menu Dokumentationen; tap 0; tap 1; ";
 			var output = AppHost.Run(storage, demo + "; " + record + create + "; " + chooser, args);
@@ -149,7 +149,7 @@ namespace Tests
 		public void J02_CasRecordsPickVarietyThroughCropAndProductThroughItsGroups()
 		{
 			var storage = AppHost.NewStorage();
-			var output = AppHost.Run(storage, "menu Einstellungen; tap 1; wait 1; menu Dokumentationen"
+			var output = AppHost.Run(storage, "menu Einstellungen; tap 3; wait 1; menu Dokumentationen"
 				+ "; tap 0; tap 1; tap g0; tap 5; tap 0; tap 5; tap 0; tap 3; enter 6 180; tap 0"
 				+ "; tap 0; tap 4; tap g0; tap 5; tap 0; tap g1; tap 1; tap 0; tap 3; enter 2 50; tap 0; back; back; back; tap 0; tap 7", "--cas");
 			InOrder(output, "# keine Frucht", "0  Winterweizen", "2  Silomais", "# Winterweizen", "Akteur", "Patras",

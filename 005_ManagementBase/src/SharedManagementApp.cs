@@ -71,7 +71,7 @@ namespace ManagementBase
 		{
 			return new List<Backend>
 			{
-				new DesktopBackend(KopplungsAnleitung),
+				new DesktopBackend(KopplungsAnleitung, Channel, ManagementDataDeserializer, KarteiExtractor),
 				new DemoBackend(ManagementDataDeserializer, KarteiExtractor)
 			};
 		}
