@@ -100,6 +100,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J10_MasterDataMadeOnTheDeviceIsKeptAcrossARestart()
+		{
+			var storage = AppHost.NewStorage();
+			AppHost.RunDemo(storage, "menu Dokumentationen; tap 0; tap 2; tap g0; tap 2; enter 1 Neuland; enter 2 4.5; tap 0; tap g2; tap 2; enter 1 Walze 6 m; tap 0; tap 0; back");
+			var output = AppHost.Run(storage, "menu Dokumentationen; tap 4; tap g0; back; tap g2");
+			InOrder(output, "> tap 4", "Neuland ()  (4.5 ha)", "Walze 6 m  (0 ha, 0 Std)", "# Schlagauswahl", "Neuland ()  (ohne Frucht)", "# Maschinen", "Walze 6 m");
+		}
+
+		[Fact]
 		public void J10_WithoutFarmsANewRecordFirstCreatesTheFarm()
 		{
 			var storage = AppHost.NewStorage();

@@ -82,6 +82,7 @@ namespace ManagementBase
 			{
 				if (managementDataPersistence.HasManagementData)
 					ManagementDataStash.Data = managementDataPersistence.OpenFromFile();
+				ManagementDataStash.NewStammdatenCache?.Apply(ManagementDataStash.Data);
 				if (fieldCardPersistence.HasKartei)
 					kartei = fieldCardPersistence.OpenFromFile();
 				if (ManagementDataStash.Data != null)
