@@ -65,7 +65,7 @@ namespace ManagementBase.Backends
 	{
 		/// <summary>Base address of the dispatcher between desktop and app.</summary>
 		public static string DispatcherUrl = "https://dispatcher.example";
-		public const string ManagementDataKind = "ManagementData";
+		public const string ManagementDataKind = "ManagementData", DokumentationKind = "Dokumentation", StammdatumKind = "NeuesStammdatum";
 		const string DeviceIdKey = "DeviceId", PartnerKey = "Partner";
 
 		readonly string kopplungsAnleitung, channel;
@@ -83,6 +83,10 @@ namespace ManagementBase.Backends
 			this.deserialize = deserialize;
 			this.extractKartei = extractKartei;
 		}
+
+		public override ContentPublisher CreatePublisher() => new DispatcherPublisher(this, DokumentationKind);
+
+		public override ContentPublisher CreateStammdatenPublisher() => new DispatcherPublisher(this, StammdatumKind);
 
 		public override bool IsAuthorized => storage.Get(PartnerKey, (string)null) != null;
 
@@ -198,6 +202,28 @@ namespace ManagementBase.Backends
 			timer?.Clear();
 			storage.Delete(PartnerKey);
 			base.Reset();
+		}
+
+		/// <summary>
+		/// Uploads each item's content to the paired desktop under one kind; published once the dispatcher has taken it.
+		/// </summary>
+		class DispatcherPublisher : ContentPublisher
+		{
+			readonly DesktopBackend backend;
+			readonly string kind;
+
+			public DispatcherPublisher(DesktopBackend backend, string kind) : base(null)
+			{
+				this.backend = backend;
+				this.kind = kind;
+			}
+
+			protected override async Task<bool> Publish(IPublishableItem item)
+			{
+				var partner = Guid.Parse(backend.storage.Get(PartnerKey, (string)null));
+				await DispatcherClient.CreateForContent(DispatcherUrl, backend.Credentials, backend.channel, partner).UploadStringAsync(kind, item.Content);
+				return true;
+			}
 		}
 	}
 }
