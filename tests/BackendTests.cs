@@ -134,6 +134,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J23_PlannedBookingsLinkAndDebugSwitchOpenTheOverviewAlsoWithTimeRecording()
+		{
+			var storage = AppHost.NewStorage();
+			AppHost.RunDemo(storage, "", Server);
+			var output = AppHost.Run(storage, "menu Einstellungen; tap 0; tap 8; menu Wetter; notification 0; menu Einstellungen; tap 2", Server);
+			Assert.Contains("0:Zeiterfassung", output);
+			Assert.Contains("# Dokumentationen", After(output, "notification 0"));
+			Assert.Contains("# Dokumentationen", After(output, "tap 2"));
+		}
+
+		[Fact]
 		public void J23_RegisterButtonOpensTheRegistrationPage()
 		{
 			var output = AppHost.Run(AppHost.NewStorage(), "menu Einstellungen; tap 4");

@@ -54,6 +54,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J06_StartedTimerCountsWhileTheRecordIsShown()
+		{
+			var output = AppHost.RunDemo(AppHost.NewStorage(), "menu Dokumentationen; tap 0; tap 2; tap g0; tap 5; tap 0; tap g3; tap 3; tap 0; tap 3; wait 20");
+			Assert.Contains("Hoffmann, Paul  (0.01 Std)", AppHost.After(output, "wait 20"));
+		}
+
+		[Fact]
 		public void J07_DraftWithRunningTimerIsKeptAcrossARestartResumedAndFinished()
 		{
 			var storage = AppHost.NewStorage();
@@ -137,6 +144,15 @@ namespace Tests
 				"Am Bach  (Rest: 6.77 ha)", "# Schläge wählen", "Am Bach  (6.77/10.8)", "Fungizid A  (10.2 kg)",
 				"> tap 2", "Am Bach  (fertig)", "Fungizid A  (19.2 kg)",
 				"-- Letzte Buchungen", "Spritzen  (Schläge: Am Bach, Große Breite; Mittel: Fungizid A, Wasser)");
+		}
+
+		[Fact]
+		public void J19_LeftoverInTheTankIsSubtractedOnceFromTheFill()
+		{
+			var output = AppHost.RunDemo(AppHost.NewStorage(), SprayingOnTwoFields + "; tap 2; enter 3 3000; tap 0; enter 5 500; enter 3 12");
+			var filled = AppHost.After(output, "enter 3 12");
+			Assert.Contains("ha = 12.00", filled);
+			Assert.Contains("Wasser  (1900 l)", filled);
 		}
 
 		[Fact]

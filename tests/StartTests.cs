@@ -13,6 +13,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J01_NewBeforeAnyMasterDataWaitsForThem()
+		{
+			var output = AppHost.Run(AppHost.NewStorage(), "tap 0");
+			Assert.Contains("# Warte auf Stammdaten", AppHost.After(output, "tap 0"));
+		}
+
+		[Fact]
 		public void J02_CasVariantStartsWithTheSameMenu()
 		{
 			var output = AppHost.Run(AppHost.NewStorage(), "", "--cas");

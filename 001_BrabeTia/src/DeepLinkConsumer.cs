@@ -6,6 +6,9 @@ namespace BrabeTia;
 
 public class DeepLinkConsumer
 {
+    /// Name of the root form that lists the planned documentations; the app sets it.
+    public static string PlannedTab;
+
     public static void Consume(string deepLink)
     {
         if (deepLink == "planned_documentations")
@@ -25,7 +28,7 @@ public class DeepLinkConsumer
             Console.WriteLine("waiting for Screen.Form to be != null");
             await Task.Delay(100);
         }
-        SharedApp.Screen.SwitchTo(0, animate: true);
+        SharedApp.Screen.SwitchTo(PlannedTab, animate: true);
         (SharedApp.Screen.Form as SegmentForm)?.SwitchToIndex(1);
         SharedApp.Analytics.LogEvent("notification_clicked", "planned", true);
     }

@@ -79,9 +79,8 @@ namespace Pflanzenbau
 				{
 					// Rounds to 3 significant digits, not decimals: 12.3456 becomes 12.3.
 					anmischFläche = Round(value, 3);
-					// Carrier needed for this area minus what is left in the tank, floored at 0
-					// below.
-					Fassfüllung = anmischFläche * TrägerMengeProHa - RestMenge;
+					// Carrier needed for this area (the whole tank), floored at 0 below.
+					Fassfüllung = anmischFläche * TrägerMengeProHa;
 					if (Fassfüllung < 0) Fassfüllung = 0;
 					BerechneFüllenMengen();
 				}

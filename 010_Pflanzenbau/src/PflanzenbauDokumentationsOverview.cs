@@ -44,6 +44,8 @@ namespace Pflanzenbau
 
 		public override  BrabeTia.InputForm.Form CreateDokumentationAuswahlForm(string schlagId)
 		{
+			if (DataRetriever.ManagementData == null)
+				return new BrabeTia.InputForm.Form(Translate.WarteAufStammdaten);
 			//Wenn es keine Betriebe im Backend gibt, werden zuerst Betriebe zur Auswahl gestellt,
 			//in Endbenutzer - Szenarien muss die Self Hosting Instanz aber auch einen Betrieb anlegen können,
 			//ansonsten kann man das Backend gleich nicht benutzen

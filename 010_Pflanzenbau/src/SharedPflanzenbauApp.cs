@@ -194,6 +194,7 @@ namespace Pflanzenbau
             }
 
             Screen.Replace(null, new PflanzenbauDokumentationsOverview { Icon = AppIcon.documentations_dark });
+            DeepLinkConsumer.PlannedTab = ManagementBase.Translate.Dokumentationen;
             Screen.Replace(null, new SchlagkarteiForm(DataCenter.Kartei as Schlagkartei,SchlagSortierung) { Icon = AppIcon.icon_pflanzenbau });
             Screen.Replace(null, CreateStandortForm());
             Screen.Replace(null, new WeatherForm());

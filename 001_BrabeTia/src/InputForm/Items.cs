@@ -380,6 +380,7 @@ public class DatumDauerItem : FormItem
         if (!IsTimerRunning)
         {
             lastTick = DateTime.Now;
+            StartTicking();
             Started();
         }
         return Task.FromResult(true);

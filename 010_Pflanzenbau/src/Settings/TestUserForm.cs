@@ -24,9 +24,9 @@ namespace Pflanzenbau.Settings
             var switchButton = new ButtonItem("switch to planned");
             switchButton.Tapped += () =>
             {
-                // SwitchTo runs first so Screen.Form is already the form at index 0; the cast
+                // SwitchTo runs first so Screen.Form is already the documentations overview; the cast
                 // assumes that form is a SegmentForm, then selects its second segment.
-                BrabeTia.SharedApp.Screen.SwitchTo(0, true);
+                BrabeTia.SharedApp.Screen.SwitchTo(ManagementBase.Translate.Dokumentationen, true);
                 (BrabeTia.SharedApp.Screen.Form as BrabeTia.InputForm.SegmentForm)?.SwitchToIndex(1);
             };
             
