@@ -51,6 +51,7 @@ namespace Host
 		static void PointServicesAt(string server)
 		{
 			PerpetualEngine.Storage.SimpleStorage.EditGroup("FenriNiaBackend").Put("URL", server);
+			Pflanzenbau.Backends.FenriNiaHost.TestValue = server;
 			WeeklyWeatherForecast.Host = WeatherForm.MeteogramHost = Meteogram.Host = RainImagesDownloader.RadarHost = server;
 			RainometerLib.Downloader.GeocodeHost = RainometerLib.Downloader.WeatherHost = RainometerLib.Downloader.RainHost = server;
 			Pflanzenbau.UserInformation.UserInformerFactory.MessageHost = Pflanzenbau.UserInformation.UserInformerFactory.LocalMessageHost = server;

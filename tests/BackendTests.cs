@@ -38,17 +38,21 @@ namespace Tests
 		[Fact]
 		public void J12_SignInBringsMasterDataFieldCardsAndPlannedTasks()
 		{
-			var output = AppHost.Run(AppHost.NewStorage(), SignIn + "; menu Schlagkartei; menu Dokumentationen; tap 0", Server);
-			Assert.Contains("Betriebe  (Außenstelle Moorwiese, Hof Lindenbach)", After(output, "menu Schlagkartei"));
+			var output = AppHost.Run(AppHost.NewStorage(), SignIn + "; menu Schlagkartei; menu Dokumentationen; tap 0"
+				+ "; menu Einstellungen; tap 1; tap 1; yes; wait 1; " + SignIn + "; menu Schlagkartei", Server);
+			Assert.Contains("Betriebe  (Außenstelle Moorwiese, Hof Lindenbach)", AppHost.After(output, "menu Schlagkartei"));
 			Assert.Contains("Pflanzenschutz  (Schläge: Großer Esch; Mittel: Input Classic", After(output, "menu Dokumentationen"));
 			Assert.Contains("Bodenbearbeitung", After(output, "tap 0"));
+			// Signed out and in again: the second sign-in reaches the same server.
+			Assert.Contains("Betriebe  (Außenstelle Moorwiese, Hof Lindenbach)", After(output, "menu Schlagkartei"));
 		}
 
 		[Fact]
 		public void J08_FinishedRecordIsReceivedByTheServer()
 		{
 			int before = FenriNiaBackend.Operations.Count;
-			AppHost.Run(SignedIn(), NewFertilizing + "; tap g0; tap 5; tap 0; tap 0; wait 1", Server);
+			var output = AppHost.Run(SignedIn(), NewFertilizing + "; tap g0; tap 4; tap 0; tap 0; wait 1", Server);
+			Assert.DoesNotContain("[Anlegen]", output);
 			var received = FenriNiaBackend.Operations.Skip(before).Single();
 			Assert.Equal("Düngung", (string)received["activityName"]);
 			Assert.Equal("fld-1001", (string)received["assets"][0]["id"]);

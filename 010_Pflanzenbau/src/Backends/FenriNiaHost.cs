@@ -36,9 +36,12 @@ namespace Pflanzenbau.Backends
             {
                 // App store builds default to production, all others to the test server.
                 if (We.Are.AppStore) return ProductionValue;
-                return "https://test-api.backend.example";
+                return TestValue;
             }
         }
+
+        /// <summary>Address of the test server, the default of all builds but the app store's.</summary>
+        public static string TestValue = "https://test-api.backend.example";
 
         static string ProductionValue { get { return "https://api.backend.example"; } }
     }
