@@ -48,6 +48,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J12_ServerDataWithoutOptionalValuesIsConverted()
+		{
+			var activity = Pflanzenbau.FenriNiaToStammdatenConverter.ConvertTaetigkeit(JObject.Parse("{\"id\": \"t9\", \"activityName\": \"Walzen\"}"));
+			Assert.Equal(("Walzen", 0, 0), (activity.Name, activity.AuswahlFelder.Length, activity.Template.Schlaege.Count));
+
+			var cards = JObject.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "data", "fieldcards.json")));
+			var field = (JObject)((JProperty)cards["2025"].First).Value["field"];
+			field["hauptFruchtKultur"] = null;
+			field["zwischenFruchtKultur"] = "Senf";
+			var kartei = Pflanzenbau.FenriNiaSchlagkarteiConverter.Convert(cards.ToString());
+			Assert.Equal(cards.Properties().Sum(y => ((JObject)y.Value).Count), kartei.Karten.Count);
+			Assert.Contains("Senf", kartei.Früchte);
+		}
+
+		[Fact]
 		public void J08_FinishedRecordIsReceivedByTheServer()
 		{
 			int before = FenriNiaBackend.Operations.Count;

@@ -235,5 +235,17 @@ namespace Tests
 			Assert.Null(item.LastTick);
 			Assert.False(item.IsTimerRunning);
 		}
+
+		[Fact]
+		public void IconGlyphIsDrawnInTheMiddleOfTheCanvas()
+		{
+			BrabeTia.SharedApp.Context ??= new Android.Content.Context();
+			BrabeTia.SharedApp.Context.Resources.Colors[BrabeTia.Droid.Resource.Color.maincolor] = default;
+			var canvas = new Android.Graphics.Canvas { Width = 100, Height = 100 };
+			new BrabeTia.Droid.IconDrawable('x').Draw(canvas);
+			var (_, x, y, paint) = canvas.DrawnTexts.Single();
+			Assert.InRange(x + paint.TextSize * 0.3f, 49, 51);
+			Assert.InRange(y - paint.TextSize * 0.35f, 49, 51);
+		}
 	}
 }

@@ -98,6 +98,7 @@ namespace Tests
 			Assert.Same(app.Demo, app.DataCenter.ActiveBackend);
 			var data = Assert.IsType<Pflanzenbau.Data.ManagementData>(ManagementDataStash.Data);
 			Assert.Equal("{2C14F5B9-54A8-4093-9BB2-2D3DA0AF5E98}", data.DatabaseGUID);
+			Assert.True(new Pflanzenbau.Data.ManagementData().IsEmpty() && !data.IsEmpty());
 			Assert.NotNull(app.DataCenter.Kartei);
 			Assert.True(File.Exists(Path.Combine(folder, "ManagementData.json")));
 			Assert.Equal(1, app.Imports);

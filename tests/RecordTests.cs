@@ -76,6 +76,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J07_DraftKeepsTheSeedRateMadeWithItsOwnKernelWeight()
+		{
+			var storage = AppHost.NewStorage();
+			AppHost.RunDemo(storage, "");
+			var file = Path.Combine(storage, "ManagementData.json");
+			var data = JObject.Parse(File.ReadAllText(file));
+			((JArray)data["Features"]).Add("AussaatKoernerProQm");
+			File.WriteAllText(file, data.ToString());
+			// Akteur (TKG 46) on Am Bach with 350 kernels/m², 95 % germination and a TKG of 50.
+			AppHost.Run(storage, "menu Dokumentationen; tap 0; tap 1; tap g0; tap 5; tap 0; tap 5; tap 1; enter 9 350; enter 10 95; enter 8 50; back");
+			var draft = AppHost.After(AppHost.Run(storage, "menu Dokumentationen; tap 4"), "tap 4");
+			InOrder(draft, "kg/ha = 184.21", "TKG = 50.00", "Körner je m² = 350.00");
+		}
+
+		[Fact]
 		public void J09_PlannedBookingsAreSortedByDateAndStartARecordPrefilled()
 		{
 			var storage = AppHost.NewStorage();

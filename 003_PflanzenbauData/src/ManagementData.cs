@@ -41,15 +41,14 @@ namespace Pflanzenbau.Data
         /// </summary>
         public bool IsEmpty()
         {
-            // The constructor always creates MittelHierarchy, so the check below is true only
-            // after it has been set to null.
+            // The constructor always creates MittelHierarchy, so an empty root counts as none.
             return 
                 (this.Betriebe == null || this.Betriebe.Count == 0) &&
                 (this.Personen == null || this.Personen.Count == 0) &&
                 (this.Schlaege == null || this.Schlaege.Count == 0) &&
                 (this.Fruechte == null || this.Fruechte.Count == 0) &&
                 (this.Sorten == null || this.Sorten.Count == 0) &&
-                this.MittelHierarchy == null &&
+                (this.MittelHierarchy == null || this.MittelHierarchy.SubNodes.Count == 0 && this.MittelHierarchy.Mittel.Count == 0) &&
                 (this.Maschinen == null || this.Maschinen.Count == 0);
         }
 

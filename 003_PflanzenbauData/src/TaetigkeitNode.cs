@@ -44,10 +44,9 @@ namespace Pflanzenbau.Data
 		{
 			get
 			{
-                // First throws when the node has no activities, which is the case for a new or
-                // group-only node.
-                var taetigkeit = this.Taetigkeiten.First();
-                return taetigkeit.AuswahlFelder;
+                // A new or group-only node has no activities and so no field choices.
+                var taetigkeit = this.Taetigkeiten.FirstOrDefault();
+                return taetigkeit?.AuswahlFelder ?? new string[0];
 			}
 		}
 

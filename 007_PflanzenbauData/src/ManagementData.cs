@@ -38,16 +38,15 @@ namespace Pflanzenbau.Data
     /// </summary>
     public bool IsEmpty()
     {
-      // EnsureListsNotNull always creates a MittelHierarchy, so the MittelHierarchy null check
-      // here is only true if it is set to null later. Einheiten and SchlagGruppen are not
-      // considered.
+      // EnsureListsNotNull always creates a MittelHierarchy, so an empty root counts as none.
+      // Einheiten and SchlagGruppen are not considered.
       return
           (Betriebe == null || Betriebe.Count == 0) &&
           (Personen == null || Personen.Count == 0) &&
           (Schlaege == null || Schlaege.Count == 0) &&
           (Fruechte == null || Fruechte.Count == 0) &&
           (Sorten == null || Sorten.Count == 0) &&
-          (MittelHierarchy == null) &&
+          (MittelHierarchy == null || MittelHierarchy.SubNodes.Count == 0 && MittelHierarchy.Mittel.Count == 0) &&
           (Maschinen == null || Maschinen.Count == 0);
     }
 

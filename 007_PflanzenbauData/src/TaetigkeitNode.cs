@@ -37,13 +37,12 @@ namespace Pflanzenbau.Data
         public List<Taetigkeit> Taetigkeiten { get; set; }
 
         /// <summary>
-        /// Not serialized; throws when Taetigkeiten is empty because First() needs at least one
-        /// element.
+        /// Not serialized; empty when Taetigkeiten is empty.
         /// </summary>
         [JsonIgnore]
         public string[] AuswahlFelder
         {
-            get { return Taetigkeiten.First().AuswahlFelder; }
+            get { return Taetigkeiten.FirstOrDefault()?.AuswahlFelder ?? new string[0]; }
         }
 
         void EnsureListsNotNull()

@@ -26,7 +26,7 @@ namespace Pflanzenbau
         /// <summary>
         /// Retrieves a list of all farms sorted by the length of their name
         /// </summary>
-        public static List<Betrieb> GetFirms() => ManagementData.Betriebe.OrderByDescending(b => b.Name.Length).ToList() ?? new List<Betrieb>();
+        public static List<Betrieb> GetFirms() => ManagementData.Betriebe?.OrderByDescending(b => b.Name.Length).ToList() ?? new List<Betrieb>();
 
         /// <summary>
         /// Retrieves the first farm with the given id

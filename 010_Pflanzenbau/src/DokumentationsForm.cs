@@ -70,6 +70,8 @@ namespace Pflanzenbau
             if (documentation != null)
             {
                 FillFromPflanzenbauDokumentation(documentation, tätigkeitsObject);
+                // The open booking made there is new, so the task is reported as created.
+                TaskManagement.Instance.TaskCreated(this.OffenePflanzenbauBuchung.Data);
             }
             else
             {

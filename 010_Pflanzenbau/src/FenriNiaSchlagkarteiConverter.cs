@@ -109,13 +109,13 @@ namespace Pflanzenbau
                 karte.Flaeche = field.Value<double>("area");
                 karte.AktuelleFrüchte = new List<FrüchteInfo>();
                 var fruchtName = "";
-                // The main crop wins over the catch crop. When neither key exists, fruchtName
+                // The main crop wins over the catch crop. When neither has a value, fruchtName
                 // stays empty, and the card has no current crop.
-                if (field["hauptFruchtKultur"] != null)
+                if (field.Value<string>("hauptFruchtKultur") != null)
                 {
                     fruchtName = FixHauptFruchtKultur(field.Value<string>("hauptFruchtKultur"));
                 }
-                else if (field["zwischenFruchtKultur"] != null)
+                else if (field.Value<string>("zwischenFruchtKultur") != null)
                 {
                     fruchtName = FixHauptFruchtKultur(field.Value<string>("zwischenFruchtKultur"));
                 }

@@ -332,7 +332,7 @@ namespace Pflanzenbau
                     eigeneTaetigkeit.Template.TaetigkeitId = eigeneTaetigkeit.Id;
 
                     eigeneTaetigkeit.AuswahlFelder =
-                        ((taetigkeit["activities"]) as JArray).Select(js => $"{js}").ToArray();
+                        ((taetigkeit["activities"]) as JArray)?.Select(js => $"{js}").ToArray() ?? new string[0];
 
 
                     // Activities still in planning keep their own id as planning GUID, linking the
@@ -343,7 +343,7 @@ namespace Pflanzenbau
                     }
 
                     var comment = taetigkeit["comment"];
-                    if (comment.HasValues)
+                    if (comment != null && comment.HasValues)
                     {
                         eigeneTaetigkeit.Template.Bemerkung = comment.Value<string>("comment");
                     }
@@ -466,7 +466,7 @@ namespace Pflanzenbau
                         }
                     }
 
-                    var products = taetigkeit["products"] as JArray;
+                    var products = taetigkeit["products"] as JArray ?? new JArray();
                     // Only the last product survives, since each iteration replaces the harvest
                     // crop and the harvest type.
                     foreach (var product in products)
@@ -482,7 +482,7 @@ namespace Pflanzenbau
                         eigeneTaetigkeit.Template.HarvestType = product as JObject;
                     }
 
-                    var betriebsmittel = taetigkeit["assets"] as JArray;
+                    var betriebsmittel = taetigkeit["assets"] as JArray ?? new JArray();
 
                     foreach (var schlagToken in betriebsmittel)
                     {

@@ -58,6 +58,7 @@ namespace Pflanzenbau
                 ArealRessource.ValueChanged -= UpdateSummary;
             if (AdditionalRessource != null)
                 AdditionalRessource.ValueChanged -= UpdateSummary;
+            AdditionalRessource = null;
             this.Clear();
         }
 

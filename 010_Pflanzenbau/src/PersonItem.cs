@@ -59,6 +59,8 @@ namespace Pflanzenbau
                 ArealRessource.ValueChanged -= UpdateSummary;
             if (AdditionalRessource != null)
                 AdditionalRessource.ValueChanged -= UpdateSummary;
+            ArealRessource = null;
+            AdditionalRessource = null;
 
             Clear();
         }

@@ -231,7 +231,7 @@ namespace Pflanzenbau
                     { 
                         new Data.MittelNode() { Name = "Herbizid", IdTx = "Herbizid", Mittel = new List<Data.Mittel>()
                         {
-                             new Data.Mittel() { Name = "Herbizid1", Einheit = Einheit_l, Id = "Herbizid1_id", MittelGruppeIdTx = "H" }
+                             new Data.Mittel() { Name = "Herbizid1", Einheit = Einheit_l, Id = "Herbizid1_id", MittelGruppeIdTx = "Herbizid" }
                         } }
                     } }
             };

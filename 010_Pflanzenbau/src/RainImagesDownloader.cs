@@ -52,9 +52,9 @@ namespace Pflanzenbau
                 await DeleteAllFilesInFolder(folder);
                 foreach (var imageUrl in imageUrls)
                 {
-                    HttpClient httpClient = new HttpClient();
+                    using HttpClient httpClient = new HttpClient();
 
-                    var response = await httpClient.GetAsync(imageUrl);
+                    using var response = await httpClient.GetAsync(imageUrl);
                     // A frame that is not available is left out, so the others still animate.
                     if (response.StatusCode != HttpStatusCode.OK)
                         continue;

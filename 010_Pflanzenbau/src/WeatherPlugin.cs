@@ -291,9 +291,11 @@ namespace Pflanzenbau
             {
                 var couple = CreateTimeStampRadarImageCouple (i, layerFiles.ElementAt(i).Path);
 
-                // Throws for a couple whose overlay failed to load; the exception is swallowed in
-                // ShowRainlayer.
-                couple.RadarOverlay.Visible = i == toggleIndex;
+                // A couple whose overlay failed to load has no overlay to show or hide.
+                if (couple.HasRadarView())
+                {
+                    couple.RadarOverlay.Visible = i == toggleIndex;
+                }
                 couple.ShowTimeStamp();
                 timeStampRadarImageCouples.Add(couple);
             }

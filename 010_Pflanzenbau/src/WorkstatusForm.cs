@@ -30,6 +30,7 @@ namespace Pflanzenbau
 
 		Schlagkartei neueKartei;
 		string neuesErnteJahr;
+		bool neueKarteiAusstehend;
 
 		public WorkstatusForm(Schlagkartei kartei, string ernteJahr, bool demoModus) : base(Translate.Arbeitsstatus)
 		{
@@ -88,9 +89,10 @@ namespace Pflanzenbau
 
 		void OnShow()
 		{
-			if(neueKartei!= null)
+			if(neueKarteiAusstehend)
 			{
 				OnNewKartei(neueKartei, neuesErnteJahr);
+				neueKarteiAusstehend = false;
 				neueKartei = null;
 				neuesErnteJahr = null;
 			}
@@ -106,6 +108,7 @@ namespace Pflanzenbau
 			{
 				neueKartei = kartei;
 				neuesErnteJahr = ernteJahr;
+				neueKarteiAusstehend = true;
 			}
 		}
 
@@ -197,9 +200,8 @@ namespace Pflanzenbau
 				.Where((k) => k.AussaatInfos != null)
 				.Where((k) => k.AussaatInfos.Any((i) => zeitraum.Includes(i.Datum) && i.SortenNameEx == produktName));
 
-			// A card matching in more than one info list appears once per list, which raises the
-			// finished count.
-			return kartenWithDüngeInfo.Concat(kartenWithPflanzenschutzInfo).Concat(kartenWithAussaatInfo);
+			// A card matching in more than one info list appears only once.
+			return kartenWithDüngeInfo.Union(kartenWithPflanzenschutzInfo).Union(kartenWithAussaatInfo);
 		}
 	}
 }

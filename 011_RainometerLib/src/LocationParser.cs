@@ -19,9 +19,8 @@ namespace RainometerLib
             {
                 var address_data = json["results"][0]["address_components"];
 
-				// Street is assigned before city; if no "route" component exists, First throws and
-				// city stays unset.
-				street = position.Street = address_data.First (c => c ["types"].Any (t => t.ToString ().Equals ("route"))) ["short_name"].ToString ();
+				// Street is assigned before city; without a "route" component the street stays empty.
+				street = position.Street = address_data.FirstOrDefault (c => c ["types"].Any (t => t.ToString ().Equals ("route"))) ?["short_name"].ToString () ?? string.Empty;
                 city = position.City = address_data.First(c => c["types"].Any(t => t.ToString().Equals("locality")))["short_name"].ToString();
             }
             catch (Exception e)

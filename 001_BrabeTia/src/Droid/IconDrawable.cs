@@ -33,16 +33,16 @@ namespace BrabeTia.Droid
         void DrawTextCentered(Canvas canvas, Paint paint, string text)
         {
             paint.GetTextBounds(text, 0, text.Length, bounds);
-            // Draws with the origin at the text-bounds centre negated, so the glyph's visual
-            // centre lands on canvas (0,0), not the middle of the canvas.
-            canvas.DrawText(text, -bounds.ExactCenterX(), -bounds.ExactCenterY(), paint);
+            // Shifts the origin by the text-bounds centre, so the glyph's visual centre lands on
+            // the middle of the canvas.
+            canvas.DrawText(text, canvas.Width / 2f - bounds.ExactCenterX(), canvas.Height / 2f - bounds.ExactCenterY(), paint);
         }
 
         public override void SetAlpha(int alpha) { }
         public override void SetColorFilter(ColorFilter cf) { }
         /// <summary>
-        /// -1 matches Android's PixelFormat.Translucent, so callers assume transparent pixels.
+        /// -3 matches Android's PixelFormat.Translucent, so callers assume transparent pixels.
         /// </summary>
-        public override int Opacity => -1;
+        public override int Opacity => -3;
     }
 }

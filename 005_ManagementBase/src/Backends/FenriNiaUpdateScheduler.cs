@@ -186,6 +186,7 @@ namespace ManagementBase.Backends
 		public virtual void Dispose () 
 		{
 			ClearSchedule ();
+			MessageBus.OnOperationStateChanged -= UpdateStateChanged;
 
 			Updaters.ForEach (u => u.Dispose ());
 

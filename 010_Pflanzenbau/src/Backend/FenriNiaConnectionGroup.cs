@@ -120,7 +120,7 @@ namespace Pflanzenbau.Backend
         void AddUrlItems()
         {
             // Inserted at the top so the URL field comes before the user and password fields.
-            urlItem = new TextItem(ManagementBase.Translate.URL, true, lineCount: 3) { Autocorrect = false, Autocapitalize = false, Value = FenriNiaHost.DefaultValue };
+            urlItem = new TextItem(ManagementBase.Translate.URL, true, lineCount: 3) { Autocorrect = false, Autocapitalize = false, Value = FenriNiaHost.Value };
             Insert(0, urlItem);
             CreateServerliste();
             var serverListToggleButton = new ButtonItem("Toggle Serverlist");

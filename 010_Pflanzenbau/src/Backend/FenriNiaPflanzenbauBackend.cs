@@ -114,7 +114,7 @@ namespace Pflanzenbau.Backend
                 request.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(username + ":" + password)));
 
                 // The response is not read; any non-error status counts as authorized.
-                await request.GetResponseAsync();
+                using var response = await request.GetResponseAsync();
             }
             catch (WebException e)
             {

@@ -113,7 +113,11 @@ namespace Pflanzenbau.Dokumentation
                     if (Menge.TkgItem != null)
                     {
                         if (value.TausendKornGewicht.HasValue)
+                        {
+                            Menge.TkgItem.ValueChanged -= Menge.TkgChanged;
                             Menge.TkgItem.Value = value.TausendKornGewicht.Value;
+                            Menge.TkgItem.ValueChanged += Menge.TkgChanged;
+                        }
 
                         if (value.KoernerProQm.HasValue)
                         {

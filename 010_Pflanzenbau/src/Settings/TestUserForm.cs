@@ -152,10 +152,11 @@ namespace Pflanzenbau.Settings
             var seeds = new List<Pflanzenbau.Data.Sorte>();
             seeds.AddRange(KatalogDaten.Sorten.Content);
             var fruchten = KatalogDaten.Sorten.Fruechte;
-            // Every dummy needs a FruchtId, so without any fruit nothing is generated.
-            if (!fruchten.Any())
+            // Every dummy needs a FruchtId and the unit of an existing seed, so without any fruit or
+            // seed nothing is generated.
+            if (!fruchten.Any() || !seeds.Any())
             {
-                BrabeTia.SharedApp.Screen.ShowAlertMessage("Fehler", "Noch keine Früchte vorhanden");
+                BrabeTia.SharedApp.Screen.ShowAlertMessage("Fehler", "Noch keine Früchte oder Sorten vorhanden");
                 return;
             }
             Random r = new Random();

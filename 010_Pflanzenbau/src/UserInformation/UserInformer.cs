@@ -30,7 +30,7 @@ namespace Pflanzenbau.UserInformation
 
         async Task StartAsync()
         {
-            WebClient web = new WebClient();
+            using WebClient web = new WebClient();
             try
             {
                 string content = web.DownloadString(url);

@@ -21,11 +21,12 @@ namespace Pflanzenbau.Util
                     var request = System.Net.WebRequest.Create(url);
                     // HEAD asks for headers only, no body.
                     request.Method = "HEAD";
-                    await request.GetResponseAsync();
+                    using var response = await request.GetResponseAsync();
                     return true;
                 }
                 catch (WebException e)
                 {
+                    using var errorResponse = e.Response;
                     // A 401 still counts as reachable because the server answered; other HTTP
                     // errors and failures without a response give false. Other exception types
                     // reach the caller.

@@ -30,6 +30,7 @@ public class Rect : Java.Lang.Object
 
 public class Canvas : Java.Lang.Object
 {
+	public int Width { get; set; }
 	public int Height { get; set; }
 	public List<(string Text, float X, float Y, Paint Paint)> DrawnTexts { get; } = new();
 
