@@ -9,7 +9,7 @@ public class DisplayPower
     /// <summary>
     /// Any object kept here holds the screen on; removing an absent one is harmless.
     /// </summary>
-    HashSet<object> registeredObjecs = new HashSet<object>();
+    HashSet<object> registeredObjects = new HashSet<object>();
 
     public DisplayPower() => HandleLifeCycle();
 
@@ -19,22 +19,22 @@ public class DisplayPower
         // activity changes.
         SharedApp.CurrentActivityChanged += () =>
         {
-            if (!registeredObjecs.Any()) DoNotKeepAwake();
+            if (!registeredObjects.Any()) DoNotKeepAwake();
             else KeepAwake();
         };
     }
 
     public void KeepAwakeFor(object obj)
     {
-        registeredObjecs.Add(obj);
+        registeredObjects.Add(obj);
         KeepAwake();
     }
 
     public void DoNotKeepAwakeFor(object obj)
     {
-        registeredObjecs.Remove(obj);
+        registeredObjects.Remove(obj);
 
-        if (!registeredObjecs.Any())
+        if (!registeredObjects.Any())
             DoNotKeepAwake();
     }
 
