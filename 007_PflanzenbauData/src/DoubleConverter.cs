@@ -69,7 +69,7 @@ namespace Pflanzenbau.Data
             if (d < 0)
                 midpointRounding = -0.5;
             double valMult = d;
-            valMult = valMult *= Math.Pow(10, precision);
+            valMult *= Math.Pow(10, precision);
             // The cast to long truncates toward zero, which is why the offset's sign follows d.
             // Values beyond the range of long do not survive this cast.
             valMult = (long)(valMult + midpointRounding);
