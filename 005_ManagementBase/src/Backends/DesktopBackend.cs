@@ -11,26 +11,6 @@ using ManagementBase.Data;
 using PerpetualEngine;
 using PerpetualEngine.Storage;
 
-namespace ManagementBase
-{
-	/// <summary>
-	/// Turns one kind of data received from the desktop program into app data.
-	/// </summary>
-	public abstract class DataFetcher
-	{
-		public string Id { get; }
-
-		protected DataFetcher(string id)
-		{
-			Id = id;
-		}
-
-		public abstract Task<object> Deserialize(string data);
-
-		public abstract void Import(object obj);
-	}
-}
-
 namespace ManagementBase.Backends
 {
 	/// <summary>
