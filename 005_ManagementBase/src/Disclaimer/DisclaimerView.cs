@@ -12,7 +12,7 @@ namespace ManagementBase.Disclaimer
     /// </summary>
     public class DisclaimerView : ScrollView
     {
-        const string htmlConten = @"
+        const string htmlContent = @"
 <html><head><meta name=""viewport"" content=""width=device-width, initial-scale=1.0, shrink-to-fit=no""></head>
 <body style=""margin: 10px;padding:0px;margin-top:10px;text-align: center;font-family: helvetica, san-serif;"">
 <img src=""menu_logo.svg"" width=""150"" height=""50""/><p>
@@ -56,7 +56,7 @@ namespace ManagementBase.Disclaimer
             var browser = new WebView()
             {
                 Source = new HtmlWebViewSource() {
-                    Html = htmlConten
+                    Html = htmlContent
                 }
             };
             // The web view gets a fixed 130 height; every control below is chained off its bottom
@@ -70,10 +70,8 @@ namespace ManagementBase.Disclaimer
 
             // 1. allgemeiner Einleitungstext
             int textSize = We.Are.iOS ? 12 : 18;
-            // The Y offset is applied horizontally and the X offset vertically in the label
-            // constraints below, so changing one moves the other axis.
-            int checkBoxLabelXOffset = We.Are.iOS ? 15 : 2;
-            int checkBoxLabelYOffset = We.Are.iOS ? -10 : 0;
+            int checkBoxLabelYOffset = We.Are.iOS ? 15 : 2;
+            int checkBoxLabelXOffset = We.Are.iOS ? -10 : 0;
             var labelWarning = new Label()
             {
                 Text = Translate.Datenschutzeinstellungen,
@@ -117,16 +115,16 @@ namespace ManagementBase.Disclaimer
                 null
             );
 
-            var labelOutstanding = new Label()
+            var labelEssential = new Label()
             {
                 Text = Translate.Essentiell,
                 TextColor = Color.FromRgb(110, 110, 110),
                 FontSize = textSize
             };
             layout.Children.Add(
-                labelOutstanding,
-                Constraint.RelativeToView(checkboxEssential, (parent, view) => view.X + view.Width + checkBoxLabelYOffset),
-                Constraint.RelativeToView(checkboxEssential, (parent, view) => view.Y + checkBoxLabelXOffset),
+                labelEssential,
+                Constraint.RelativeToView(checkboxEssential, (parent, view) => view.X + view.Width + checkBoxLabelXOffset),
+                Constraint.RelativeToView(checkboxEssential, (parent, view) => view.Y + checkBoxLabelYOffset),
                 null, null
             );
 
@@ -136,7 +134,7 @@ namespace ManagementBase.Disclaimer
             // checkbox.
             layout.Children.Add(
                 checkboxDev,
-                Constraint.RelativeToView(labelOutstanding, (parent, view) => view.X + view.Width + 15),
+                Constraint.RelativeToView(labelEssential, (parent, view) => view.X + view.Width + 15),
                 Constraint.RelativeToView(labelGeneral, (parent, view) => view.Y + view.Height),
                 null, null
             );
@@ -148,8 +146,8 @@ namespace ManagementBase.Disclaimer
             };
             layout.Children.Add(
                 labelDev,
-                Constraint.RelativeToView(checkboxDev, (parent, view) => view.X + view.Width + checkBoxLabelYOffset),
-                Constraint.RelativeToView(checkboxDev, (parent, view) => view.Y + checkBoxLabelXOffset),
+                Constraint.RelativeToView(checkboxDev, (parent, view) => view.X + view.Width + checkBoxLabelXOffset),
+                Constraint.RelativeToView(checkboxDev, (parent, view) => view.Y + checkBoxLabelYOffset),
                 null, null
             );
 
