@@ -24,7 +24,7 @@ namespace ManagementBase.Backends
         {
             this.accountname = accountname;
             // Leaves Username and Password null when no stored account has a non-empty password.
-            LoadCreadentials();
+            LoadCredentials();
         }
 
         public FenriNiaCredentials(string accountname, string username, string passwort)
@@ -48,7 +48,7 @@ namespace ManagementBase.Backends
             store.Save(myAccount, accountname);
         }
 
-        public void LoadCreadentials ()
+        public void LoadCredentials ()
         {
             var accounts = CreateStore().FindAccountsForService(accountname);
             foreach (var item in accounts)
