@@ -84,28 +84,28 @@ namespace ManagementBase.DataLoading
         /// replacement is reported with its path, e.g. "kartei.X[2].Y". Visited objects are not
         /// tracked, so the object graph must be acyclic.
         /// </summary>
-        public static bool CheckNullList(object obj, string objName)
+        public static bool CheckNullList(object instance, string path)
         {
-            if (obj == null) {
+            if (instance == null) {
                 return false;
             }
             
             bool hasNull = false;
-            Type t = obj.GetType();
+            Type t = instance.GetType();
             foreach (FieldInfo fi in t.GetFields())
             {
                 Type type = fi.FieldType;
-                string newObjName = objName + "." + fi.Name;
+                string memberPath = path + "." + fi.Name;
                 // Only constructed List<> types are replaced when null; other collection types are
                 // not treated as lists here.
                 if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
                 {
-                    IList list = fi.GetValue(obj) as IList;
+                    IList list = fi.GetValue(instance) as IList;
                     if (list == null)
                     {
-                        fi.SetValue(obj, Activator.CreateInstance(type));
+                        fi.SetValue(instance, Activator.CreateInstance(type));
                         hasNull = true;
-                        Report.UIFlow("CheckNullList", newObjName);
+                        Report.UIFlow("CheckNullList", memberPath);
                         continue;
                     }
 
@@ -113,16 +113,16 @@ namespace ManagementBase.DataLoading
                     {
                         // The recursive call stays on the left of || so it still runs after an
                         // earlier null was found.
-                        hasNull = CheckNullList(list[i], newObjName + "[" + i + "]") || hasNull;
+                        hasNull = CheckNullList(list[i], memberPath + "[" + i + "]") || hasNull;
                     }
                 } else if (type.IsClass && type.Namespace != "System")
                 {
                     // Only classes outside the System namespace are descended into; string and
                     // other System types are skipped.
-                    object val = fi.GetValue(obj);
-                    if (val != null)
+                    object value = fi.GetValue(instance);
+                    if (value != null)
                     {
-                        hasNull = CheckNullList(val, newObjName) || hasNull;
+                        hasNull = CheckNullList(value, memberPath) || hasNull;
                     }
                 }
             }
@@ -132,28 +132,28 @@ namespace ManagementBase.DataLoading
             foreach (PropertyInfo pi in t.GetProperties())
             {
                 Type type = pi.PropertyType;
-                string newObjName = objName + "." + pi.Name;
+                string memberPath = path + "." + pi.Name;
                 if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
                 {
-                    IList list = pi.GetValue(obj) as IList;
+                    IList list = pi.GetValue(instance) as IList;
                     if (list == null)
                     {
-                        pi.SetValue(obj, Activator.CreateInstance(type));
+                        pi.SetValue(instance, Activator.CreateInstance(type));
                         hasNull = true;
-                        Report.UIFlow("CheckNullList", newObjName);
+                        Report.UIFlow("CheckNullList", memberPath);
                         continue;
                     }
 
                     for (int i = 0; i < list.Count; i++)
                     {
-                        hasNull = CheckNullList(list[i], newObjName + "[" + i + "]") || hasNull;
+                        hasNull = CheckNullList(list[i], memberPath + "[" + i + "]") || hasNull;
                     }
                 } else if (type.IsClass && type.Namespace != "System")
                 {
-                    object val = pi.GetValue(obj);
-                    if (val != null)
+                    object value = pi.GetValue(instance);
+                    if (value != null)
                     {
-                        hasNull = CheckNullList(val, newObjName) || hasNull;
+                        hasNull = CheckNullList(value, memberPath) || hasNull;
                     }
                 }
             }
