@@ -61,8 +61,7 @@ namespace RainometerLib
             using (var http = new HttpClient())
             {
                 var response = await http.GetAsync(url);
-                var strContent = await response.Content.ReadAsStringAsync();
-                return strContent;
+                return await response.Content.ReadAsStringAsync();
             }
         }
     }
