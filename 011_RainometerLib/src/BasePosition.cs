@@ -48,17 +48,17 @@ namespace RainometerLib
                 return "";
             else
             {
-                string str = "";
+                string result = "";
                 if (!string.IsNullOrEmpty(Street))
-                    str = Street;
+                    result = Street;
                 if (!string.IsNullOrEmpty(City))
                 {
-                    if (!string.IsNullOrEmpty(str))
-                        str += ", " + City;
+                    if (!string.IsNullOrEmpty(result))
+                        result += ", " + City;
                     else
-                        str = City;
+                        result = City;
                 }
-                return str;
+                return result;
             }
         }
     }
