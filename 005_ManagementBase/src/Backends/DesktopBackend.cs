@@ -80,7 +80,7 @@ namespace ManagementBase.Backends
 			start.Tapped += async () =>
 			{
 				start.Summary = Translate.KopplungLäuft;
-				start.Summary = int.TryParse(tan.Value?.Trim(), out var number) && await Pair(number) ? null : Translate.KopplungFehlgeschlagenBitteDieTANÜberprüfen;
+				start.Summary = int.TryParse(tan.Value?.Trim(), out var enteredTan) && await Pair(enteredTan) ? null : Translate.KopplungFehlgeschlagenBitteDieTANÜberprüfen;
 			};
 			group.AddAll(new FormItem[] { tan, start });
 			return group;
