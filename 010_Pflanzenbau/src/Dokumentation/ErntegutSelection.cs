@@ -90,13 +90,13 @@ namespace Pflanzenbau.Dokumentation
         {
             // The limit is exclusive: 1e10 itself is already rejected. The total is checked before
             // per hectare so only one alert shows.
-            if (Menge.MengeGesamt.Value >= 10000000000)
+            if (Menge.MengeGesamt.Value >= DokumentationsForm.DbMaxValue)
             {
                 SharedApp.Screen.ShowAlertMessage(Translate.ZuVielErntegutAngegeben, Translate.BitteReduzierenSieDieGesamtmengeDesErnteguts);
                 return false;
             }
 
-            if(Menge.MengeProHektar.Value >= 10000000000)
+            if(Menge.MengeProHektar.Value >= DokumentationsForm.DbMaxValue)
             {
                 SharedApp.Screen.ShowAlertMessage(Translate.ZuVielErntegutAngegeben, Translate.BitteReduzierenSieDieMengeProHektarDesErnteguts);
                 return false;

@@ -312,13 +312,13 @@ namespace Pflanzenbau.Dokumentation
         /// </summary>
         public virtual bool ValidateForSending()
         {
-            if(Menge.MengeProHektar.Value >= 10000000000)
+            if(Menge.MengeProHektar.Value >= DokumentationsForm.DbMaxValue)
             {
                 SharedApp.Screen.ShowAlertMessage(Translate.ZuVielSaatgutAngegeben, Translate.BitteReduzierenSieDieMengeProHektarDesSaatguts);
                 return false;
             }
 
-            if(Menge.MengeGesamt.Value >= 10000000000)
+            if(Menge.MengeGesamt.Value >= DokumentationsForm.DbMaxValue)
             {
                 SharedApp.Screen.ShowAlertMessage(Translate.ZuVielSaatgutAngegeben, Translate.BitteReduzierenSieDieGesamtmengeDesSaatguts);
                 return false;
