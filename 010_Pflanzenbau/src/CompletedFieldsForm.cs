@@ -40,20 +40,20 @@ namespace Pflanzenbau
 			// area.
 			if (!items.Any())
 				return "";
-			double gesamtHectarValue = 0;
 			double gesamtAusbringmenge = 0;
+			double gesamtFläche = 0;
 
 			foreach(var item in items)
 			{
 				double hectar = item.Karte.Flaeche;
 				// Area-weighted average: 2 ha at 100 and 3 ha at 200 give (200 + 600) / 5 = 160
 				// per ha.
-				gesamtHectarValue += item.SummeAusbringmengen * hectar;
-				gesamtAusbringmenge += hectar;
+				gesamtAusbringmenge += item.SummeAusbringmengen * hectar;
+				gesamtFläche += hectar;
 			}
 
 			// The unit is taken from the first item only, assuming all items share it.
-			return $"{Math.Round(gesamtHectarValue / gesamtAusbringmenge, 2)} {items.First().EinheitAusbringmengen} / {Translate.ha}";
+			return $"{Math.Round(gesamtAusbringmenge / gesamtFläche, 2)} {items.First().EinheitAusbringmengen} / {Translate.ha}";
 		}
 	}
 }
