@@ -56,10 +56,10 @@ namespace Pflanzenbau
         protected virtual void UpdateContent()
         {
             this.Clear();
-            var sortByField = sorting == SchlagSortierung.Option.ByName;
+            var sortByName = sorting == SchlagSortierung.Option.ByName;
 
             this.Add(new LabelItem(Translate.Fläche, string.Format("{0} " + Translate.ha, DomainValue.FormatHektar(this.field.Flaeche))));
-            this.Add(sortByField ? new LabelItem(Translate.Name, field.Name) : new LabelItem(Translate.Nummer, this.field.Nummer));
+            this.Add(sortByName ? new LabelItem(Translate.Name, field.Name) : new LabelItem(Translate.Nummer, this.field.Nummer));
             this.Add(new LabelItem(Translate.AktuelleFrucht, DataRetriever.GetCurrentFrucht(this.field))
             {
                 LongSummary = true
