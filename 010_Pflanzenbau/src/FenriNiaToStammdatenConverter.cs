@@ -504,15 +504,15 @@ namespace Pflanzenbau
         {
             result.MetaInformation = new MetaInformation();
 
-            var metaInforamtion = data["METAINFORMATION"];
-            if (metaInforamtion == null)
+            var metaInformation = data["METAINFORMATION"];
+            if (metaInformation == null)
             {
                 // An empty object lets ConvertCurrency run the same way and fall back to its
                 // default.
-                metaInforamtion = JToken.Parse("{}");
+                metaInformation = JToken.Parse("{}");
             }
 
-            result.MetaInformation.Waehrung = ConvertCurrency(metaInforamtion);
+            result.MetaInformation.Waehrung = ConvertCurrency(metaInformation);
         }
 
         private static string ConvertCurrency(JToken metaInformation)
