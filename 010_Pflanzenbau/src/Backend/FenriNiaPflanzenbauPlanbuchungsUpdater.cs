@@ -19,7 +19,7 @@ namespace Pflanzenbau.Backend
         private readonly IBuchungsStore plannedDocumentationStore;
         private readonly PlannedDocumentationNotification plannedDocumentationNotification;
 
-        public FenriNiaPflanzenbauPlanbuchungsUpdater(IBuchungsStore plannedDocumentationStore, PlannedDocumentationNotification plannedDocumentationNotification, string id, FenriNiaDownloader downloader) : base(id, downloader, ConvertPlanbuchgen)
+        public FenriNiaPflanzenbauPlanbuchungsUpdater(IBuchungsStore plannedDocumentationStore, PlannedDocumentationNotification plannedDocumentationNotification, string id, FenriNiaDownloader downloader) : base(id, downloader, ConvertPlanbuchungen)
         {
             this.plannedDocumentationStore = plannedDocumentationStore;
             this.plannedDocumentationNotification = plannedDocumentationNotification;
@@ -36,9 +36,9 @@ namespace Pflanzenbau.Backend
             UpdateAvailable += OnPlanbuchungUpdateAvailable;
         }
 
-        private static readonly Func<string, object> ConvertPlanbuchgen = (arg) =>
+        private static readonly Func<string, object> ConvertPlanbuchungen = (json) =>
         {
-            var jArray = JArray.Parse(arg);
+            var jArray = JArray.Parse(json);
             var result = new List<Taetigkeit>();
             foreach (var plan in jArray)
             {
@@ -50,9 +50,9 @@ namespace Pflanzenbau.Backend
         /// <summary>
         /// Fails if the update is not a list; an empty list stores and notifies nothing.
         /// </summary>
-        private void OnPlanbuchungUpdateAvailable(object obj)
+        private void OnPlanbuchungUpdateAvailable(object update)
         {
-            var geplanteTaetigkeiten = obj as List<Taetigkeit>;
+            var geplanteTaetigkeiten = update as List<Taetigkeit>;
             if (geplanteTaetigkeiten.Count == 0) return;
             // Recorded before entries are created, so each item is listed even if creating its
             // entry fails.
@@ -96,8 +96,8 @@ namespace Pflanzenbau.Backend
         public static void RemoveId(string id)
         {
             var currentPlanbuchungen = GetGeplanteTaetigkeiten();
-            var stammdatum = currentPlanbuchungen.Find(i => i.Id == id);
-            if (stammdatum != null) currentPlanbuchungen.Remove(stammdatum);
+            var taetigkeit = currentPlanbuchungen.Find(i => i.Id == id);
+            if (taetigkeit != null) currentPlanbuchungen.Remove(taetigkeit);
             ReplaceGeplanteTaetigkeiten(currentPlanbuchungen);
         }
         public static Boolean ContainsId(string id)
