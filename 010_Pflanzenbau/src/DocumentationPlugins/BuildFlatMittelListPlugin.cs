@@ -24,15 +24,15 @@ namespace Pflanzenbau.DocumentationPlugins
 
         public override void UpdateMittelSelection(MittelSelection mittelSelection)
         {
-            var hirarchieRootNode = DataRetriever.ManagementData.MittelHierarchy;
+            var hierarchieRootNode = DataRetriever.ManagementData.MittelHierarchy;
             // Mittel attached directly to the root node go straight into the chooser, outside any
             // category form.
-            manipulator.AddOrUpdateMittel(mittelSelection, mittelSelection.Chooser, hirarchieRootNode.Mittel);
+            manipulator.AddOrUpdateMittel(mittelSelection, mittelSelection.Chooser, hierarchieRootNode.Mittel);
 
             // The loop index is the insert position, so category forms keep the hierarchy's order
             // when they are first created.
-            for (var i = 0; i < hirarchieRootNode.SubNodes.Count; i++)
-                UpdateCategory(mittelSelection, hirarchieRootNode.SubNodes[i], i);
+            for (var i = 0; i < hierarchieRootNode.SubNodes.Count; i++)
+                UpdateCategory(mittelSelection, hierarchieRootNode.SubNodes[i], i);
         }
 
         private void UpdateCategory(MittelSelection mittelSelection, MittelNode node, int insertingIndex)
