@@ -48,7 +48,7 @@ namespace Pflanzenbau
 				var foundChooserItem = schlaege.FirstOrDefault(i => (i.Data as Schlag).EqualsIdentifier(schlag));
 				if (foundChooserItem == null)
 				{
-					newSchlaege.Add((FormItem) CreateSelectableItem(schlag));
+					newSchlaege.Add(CreateSelectableItem(schlag));
 				}
 				else
 				{

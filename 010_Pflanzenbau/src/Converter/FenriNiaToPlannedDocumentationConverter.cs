@@ -111,7 +111,7 @@ namespace Pflanzenbau.Converter
         valueUnitAdder.Add(supply.Value<double>("amountPerArea"), supply.Value<string>("unit"));
       }
 
-      amountPerArea = (double)valueUnitAdder.Value;
+      amountPerArea = valueUnitAdder.Value;
       unitName = valueUnitAdder.Unit?.Name ?? "";
     }
 
