@@ -53,9 +53,9 @@ namespace Pflanzenbau
 			// Only called after IsValid has confirmed that a unit is selected, so CurrentSelection
 			// is not null here.
 			var einheit = einheitEntry.CurrentSelection.Data as Einheit;
-			var neueMittel = Guid.NewGuid().ToString();
+			var newId = Guid.NewGuid().ToString();
 			// MittelGruppeIdTx puts the new product in the group of the node it was created from.
-			var newMittel = new Mittel {UUID = neueMittel, Id = neueMittel, Name = nameEntry.Value, Einheit = einheit, MittelGruppeIdTx = mittelNode.IdTx};
+			var newMittel = new Mittel {UUID = newId, Id = newId, Name = nameEntry.Value, Einheit = einheit, MittelGruppeIdTx = mittelNode.IdTx};
 			return newMittel;
 		}
 	}
