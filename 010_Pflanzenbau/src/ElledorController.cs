@@ -266,8 +266,8 @@ namespace Pflanzenbau
 			foreach (var item in füllenForm.MittelItems)
 			{
 				var mref = item.Data as Data.MittelReference;
-				Data.Einheit eh = DataRetriever.GetEinheiten().Find(e => mref.EinheitId == e.Id);
-				item.Summary = Round(füllmenge*mref.MengeProHa/TrägerMengeProHa, 3) + " " + eh.Name;
+				Data.Einheit einheit = DataRetriever.GetEinheiten().Find(e => mref.EinheitId == e.Id);
+				item.Summary = Round(füllmenge*mref.MengeProHa/TrägerMengeProHa, 3) + " " + einheit.Name;
 			}
 
 			füllenForm.BerechneFüllstand();
