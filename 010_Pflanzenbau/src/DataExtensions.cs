@@ -99,26 +99,26 @@ namespace Pflanzenbau
         /// Returns a copy so that setting the unit does not change the shared master record.
         /// Returns null if no product matches the id.
         /// </summary>
-        public static Mittel ToMittel(this MittelReference referece)
+        public static Mittel ToMittel(this MittelReference reference)
         {
-            var mittel = DataRetriever.GetMittelByPredicate(m => m.Id == referece.MittelId);
+            var mittel = DataRetriever.GetMittelByPredicate(m => m.Id == reference.MittelId);
             if (mittel == null)
             {
                 return null;
             }
             var copy = mittel.Clone();
-            copy.Einheit = DataRetriever.GetEinheit(referece.EinheitId);
+            copy.Einheit = DataRetriever.GetEinheit(reference.EinheitId);
             return copy;
         }
-        public static Sorte ToSorte(this AussaatSorteReference referece)
+        public static Sorte ToSorte(this AussaatSorteReference reference)
         {
-            var sorte = DataRetriever.GetSorte(referece.SorteId);
+            var sorte = DataRetriever.GetSorte(reference.SorteId);
             if (sorte == null)
             {
                 return null;
             }
             var copy = sorte.Clone();
-            copy.EinheitSaatgut = DataRetriever.GetEinheit(referece.EinheitId);
+            copy.EinheitSaatgut = DataRetriever.GetEinheit(reference.EinheitId);
             return copy;
         }
 
