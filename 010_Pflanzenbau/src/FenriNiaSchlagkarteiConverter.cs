@@ -307,16 +307,16 @@ namespace Pflanzenbau
             if (harvestList == null) { return infos; }
             try
             {
-                foreach (var erntefsinfos in harvestList)
+                foreach (var ernteinfos in harvestList)
                 {
                     infos.Add(new ErnteInfo
                     {
-                        Datum = DateTime.Parse(erntefsinfos.Value<string>("date")),
-                        SortenNameEx = erntefsinfos.Value<string>("object_name"),
-                        EinheitName = ConvertEinheit(erntefsinfos.Value<string>("unit"))?.Name,
-                        MengeProHa = erntefsinfos.Value<double>("amount_per_area"),
-                        MengeGesamt = erntefsinfos.Value<double>("amount"),
-                        ErnteFlaeche = erntefsinfos.Value<double>("operated_area"),
+                        Datum = DateTime.Parse(ernteinfos.Value<string>("date")),
+                        SortenNameEx = ernteinfos.Value<string>("object_name"),
+                        EinheitName = ConvertEinheit(ernteinfos.Value<string>("unit"))?.Name,
+                        MengeProHa = ernteinfos.Value<double>("amount_per_area"),
+                        MengeGesamt = ernteinfos.Value<double>("amount"),
+                        ErnteFlaeche = ernteinfos.Value<double>("operated_area"),
                     });
                 }
             }
@@ -408,10 +408,10 @@ namespace Pflanzenbau
         /// </summary>
         private static string FixHauptFruchtKultur(string hauptFruchtKultur)
         {
-            string text = " (" + Translate.Dauerkultur + ")";
-            if (hauptFruchtKultur.EndsWith(text))
+            string suffix = " (" + Translate.Dauerkultur + ")";
+            if (hauptFruchtKultur.EndsWith(suffix))
             {
-                return hauptFruchtKultur.Substring(0, hauptFruchtKultur.Length - text.Length);
+                return hauptFruchtKultur.Substring(0, hauptFruchtKultur.Length - suffix.Length);
             }
             return hauptFruchtKultur;
         }
