@@ -22,9 +22,9 @@ namespace Pflanzenbau {
       erntejahrSelection = new ErntejahrSelectionAnalyse("ErntejahrSelectionAnalyse");
       // The harvest year filter is rebuilt whenever a new field record arrives, and the captured
       // record is replaced so later year changes use it.
-      MessageBus.OnNewKartei += obj => {
-        kartei = obj as Schlagkartei;
-        UpdateErntjahrSelection(obj as Schlagkartei);
+      MessageBus.OnNewKartei += neueKartei => {
+        kartei = neueKartei as Schlagkartei;
+        UpdateErntejahrSelection(neueKartei as Schlagkartei);
       };
       // Changing the year refreshes only the forms already created; the fertiliser balance form is
       // built on first tap.
@@ -36,7 +36,7 @@ namespace Pflanzenbau {
           duengesaldoForm.SetNewKartei(kartei, erntejahrSelection?.CurrentSelection?.Name);
         }
       };
-      UpdateErntjahrSelection(SharedManagementApp.Instance?.DataCenter?.Kartei as Schlagkartei);
+      UpdateErntejahrSelection(SharedManagementApp.Instance?.DataCenter?.Kartei as Schlagkartei);
       Add(erntejahrSelection);
       AddHeadline("");
 
@@ -46,7 +46,7 @@ namespace Pflanzenbau {
       Add(workstatusForm);
 
       // Duengesaldo:
-      var ds = new ActionItem(Translate.Duengesaldo) {
+      var duengesaldoItem = new ActionItem(Translate.Duengesaldo) {
         Icon                                                                                            = AppIcon.pflanzenbau_duengemittel_L,
         Tapped = () => {
           if (duengesaldoForm == null) {
@@ -57,10 +57,10 @@ namespace Pflanzenbau {
           Open(duengesaldoForm);
         }
       };
-      Add(ds);
+      Add(duengesaldoItem);
     }
 
-    private void UpdateErntjahrSelection(Schlagkartei kartei) {
+    private void UpdateErntejahrSelection(Schlagkartei kartei) {
       if (kartei != null) {
         // Offers each harvest year found in the cards once, in ascending order; a null record
         // leaves the selection unchanged.
