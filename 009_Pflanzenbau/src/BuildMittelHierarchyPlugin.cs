@@ -77,15 +77,13 @@ namespace Pflanzenbau
                     var subForm = new FilterableForm(subnode.Name);
                     subForm.Data = subnode;
 
-                    var subtnodeForm = subForm;
-
                     // The add-product action appears only below the root level and only when the
                     // feature flag is on.
                     if (depth > 0 && PflanzenbauFeature.MittelAnlegen)
                     {
                         AddNewResourceFormActionItem(
                             subForm,
-                            () => subtnodeForm.Open(new AddNewMittelForm(selection, subnode))
+                            () => subForm.Open(new AddNewMittelForm(selection, subnode))
                         );
                     }
 
