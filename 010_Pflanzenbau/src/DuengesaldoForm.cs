@@ -242,7 +242,7 @@ namespace Pflanzenbau
 		}
 	}
 
-	public static class DuengesaldoModelExtention
+	public static class DuengesaldoModelExtension
 	{
 		public static double GetNährstoff(this DuengeInfo info, string nährstoff)
 		{
