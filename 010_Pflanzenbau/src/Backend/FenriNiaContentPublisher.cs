@@ -60,8 +60,7 @@ namespace Pflanzenbau.Backend
             Report.BusinessLogic(this, "Sending dokumentation: "+ item.GetType().Name);
             ConfigureWebclient();
 
-            string response = null;
-            response = client.UploadString(uri, serialized);
+            var response = client.UploadString(uri, serialized);
             // Throws on an unexpected response, so IsPublished is set only after acceptance.
             CheckResponse(response);
 
