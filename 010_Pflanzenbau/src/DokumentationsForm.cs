@@ -330,7 +330,7 @@ namespace Pflanzenbau
             AddPlayPauseButton();
         }
 
-        public void AreaChanged(double area) => this.OfType<IDocumetationComponent>().ToList().ForEach(c => c.AreaChanged(area));
+        public void AreaChanged(double area) => this.OfType<IDocumentationComponent>().ToList().ForEach(c => c.AreaChanged(area));
 
         private void OnEnter()
         {

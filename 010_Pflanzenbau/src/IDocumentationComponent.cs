@@ -5,7 +5,7 @@ namespace Pflanzenbau
     /// <summary>
     /// Part of a documentation form that reacts to area and duration changes.
     /// </summary>
-    public interface IDocumetationComponent
+    public interface IDocumentationComponent
     {
         void AreaChanged(double newArea);
 
