@@ -141,12 +141,12 @@ namespace Pflanzenbau
         /// <summary>
         /// Pushes a new field size into every selected machine entry.
         /// </summary>
-        public void FieldSizeChagend(double size)
+        public void FieldSizeChanged(double size)
         {
             this.OfType<MaschineItem>().ForEach(i => i.FieldSize = size);
         }
 
-        public void TaskDurationChagend(TimeSpan duration)
+        public void TaskDurationChanged(TimeSpan duration)
         {
             this.OfType<MaschineItem>().ForEach(i => i.TaskDuration = duration);
         }

@@ -146,12 +146,12 @@ namespace Pflanzenbau
 		/// <summary>
 		/// Pushes a new area to every person entry, overwriting values edited per person.
 		/// </summary>
-		public void FieldSizeChagend(double size)
+		public void FieldSizeChanged(double size)
 		{
 			this.OfType<PersonItem>().ForEach(i => i.FieldSize = size);
 		}
 
-		public void TaskDurationChagend(TimeSpan duration)
+		public void TaskDurationChanged(TimeSpan duration)
 		{
 			this.OfType<PersonItem>().ForEach(i => i.TaskDuration = duration);
 		}

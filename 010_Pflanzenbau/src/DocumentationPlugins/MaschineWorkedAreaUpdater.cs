@@ -7,7 +7,7 @@ namespace Pflanzenbau.DocumentationPlugins
     {
         public override void OnFieldsChanged(DokumentationsForm dokumentationsForm, double size)
         {
-            dokumentationsForm.Maschinen.FieldSizeChagend(size);
+            dokumentationsForm.Maschinen.FieldSizeChanged(size);
         }
 
     }

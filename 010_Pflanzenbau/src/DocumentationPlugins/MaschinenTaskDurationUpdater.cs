@@ -8,7 +8,7 @@ namespace Pflanzenbau.DocumentationPlugins
     {
         public override void TaskDurationChanged(DokumentationsForm dokuForm, TimeSpan duration)
         {
-            dokuForm.Maschinen.TaskDurationChagend(duration);
+            dokuForm.Maschinen.TaskDurationChanged(duration);
         }
     }
 }

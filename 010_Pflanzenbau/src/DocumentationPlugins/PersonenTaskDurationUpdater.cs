@@ -8,7 +8,7 @@ namespace Pflanzenbau.DocumentationPlugins
     {
         public override void TaskDurationChanged(DokumentationsForm dokuForm, TimeSpan duration)
         {
-            dokuForm.Personen.TaskDurationChagend(duration);
+            dokuForm.Personen.TaskDurationChanged(duration);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Pflanzenbau.DocumentationPlugins
     {
         public override void OnFieldsChanged(DokumentationsForm dokumentationsForm, double size)
         {
-            dokumentationsForm.Personen.FieldSizeChagend(size);
+            dokumentationsForm.Personen.FieldSizeChanged(size);
         }
     }
 }
