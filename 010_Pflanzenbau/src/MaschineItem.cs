@@ -75,7 +75,7 @@ namespace Pflanzenbau
                 if (string.IsNullOrEmpty(summary2))
                     SetSummaries(new string[] { summary1 });
                 else
-                    this.SetComaSeperatedSummary(new string[] { summary1, summary2 });
+                    this.SetCommaSeparatedSummary(new string[] { summary1, summary2 });
             }
             oldSummary1 = summary1;
             oldSummary2 = summary2;

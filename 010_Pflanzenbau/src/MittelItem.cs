@@ -75,7 +75,7 @@ namespace Pflanzenbau
 
         void UpdateSummary()
         {
-            SetComaSeperatedSummary(new string[]
+            SetCommaSeparatedSummary(new string[]
             {
                 Menge.MengeProHektar.Value.FormatEinheit() + " " + Menge.Einheit + "/" + Translate.ha,
                 Menge.MengeGesamt.Value.FormatEinheit() + " " + Menge.Einheit + " " + Translate.gesamt

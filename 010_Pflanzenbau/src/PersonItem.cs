@@ -74,7 +74,7 @@ namespace Pflanzenbau
                 String ressource1 = ArealRessource.Summary;
                 String ressource2 = AdditionalRessource?.Summary;
 
-                SetComaSeperatedSummary(new string[] { ressource1, ressource2 });
+                SetCommaSeparatedSummary(new string[] { ressource1, ressource2 });
             }
             else
             {

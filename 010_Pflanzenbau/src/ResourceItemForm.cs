@@ -18,7 +18,7 @@ namespace Pflanzenbau
             RestoreInitialValues();
         }
 
-        protected void SetComaSeperatedSummary(params string[] summaries)
+        protected void SetCommaSeparatedSummary(params string[] summaries)
         {
             // Joins the parts with ", ", e.g. ("A", "B", "C") gives "A, B, C"; no parts give an
             // empty summary.
