@@ -152,7 +152,7 @@ namespace Pflanzenbau
 			else
 			{
 				Open(ref schlägeForm, () => SchlägeForm);
-				SchlägeForm.UpdateSchagStatus();
+				SchlägeForm.UpdateSchlagStatus();
 			}
 			SharedApp.Analytics.TrackEvent("assistance", "opened");
 		}
@@ -324,7 +324,7 @@ namespace Pflanzenbau
 			}
 
 			SaveDraft();
-		    SchlägeForm.UpdateSchagStatus();
+		    SchlägeForm.UpdateSchlagStatus();
 		}
 
 		public void AusbringenFertigstellen()
@@ -345,7 +345,7 @@ namespace Pflanzenbau
 
 			SaveDraft();
 			TrackAnalyticsIfFinished();
-			SchlägeForm.UpdateSchagStatus();
+			SchlägeForm.UpdateSchlagStatus();
 		}
 
 		public void RestFlächenAngeben()
@@ -387,7 +387,7 @@ namespace Pflanzenbau
 			SaveDraft();
 			OpenSchlägeForm();
 			TrackAnalyticsIfFinished();
-			SchlägeForm.UpdateSchagStatus();
+			SchlägeForm.UpdateSchlagStatus();
 		}
 
 	    void SaveDraft()

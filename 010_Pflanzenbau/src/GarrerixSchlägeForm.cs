@@ -71,7 +71,7 @@ namespace Pflanzenbau
         /// Refreshes each field's summary, enabled state and selection from its work status, then
         /// preselects fields that fit into one tank.
         /// </summary>
-        public void UpdateSchagStatus() {
+        public void UpdateSchlagStatus() {
             var items = SchlagItems;
             foreach(var sref in controller.SchlagReferences)
             {

@@ -39,7 +39,7 @@ namespace Pflanzenbau
             BrabeTia.Notification.Clear(ManagementBase.Translate.NeuePlanbuchungEmpfangen);
         }
 
-        public void PlannedGroupHided()
+        public void PlannedGroupHidden()
         {
             suppressNotifications = false;
         }

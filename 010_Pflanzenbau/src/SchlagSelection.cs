@@ -21,7 +21,7 @@ namespace Pflanzenbau
 		public SchlagSelection() : base("")
 		{
 			GesamtFlächeChanged = () => {};
-			OnCurruntFuchtIdChanged = () => {};
+			OnCurrentFruchtIdChanged = () => {};
 			UpdateHeadline ();
 			CreateChooser ();
 			RangeInserted += (i,j) => OnFlächeChanged ();
@@ -211,7 +211,7 @@ namespace Pflanzenbau
 			return true;
 		}
 
-		public event Action OnCurruntFuchtIdChanged;
+		public event Action OnCurrentFruchtIdChanged;
 		
 		/// <summary>
 		/// Takes the first current crop of the first field entry; null when there is no entry or no

@@ -37,7 +37,7 @@ namespace Pflanzenbau.Dokumentation
 			ParentForm.Hide += Hidden;
 		}
 
-		void Hidden() => PlannedDocumentationNotification.Current?.PlannedGroupHided();
+		void Hidden() => PlannedDocumentationNotification.Current?.PlannedGroupHidden();
 
 		protected override void InsertActionItem(BuchungsState buchung, ActionItem item)
 		{
