@@ -124,22 +124,22 @@ namespace Pflanzenbau
         /// </summary>
         public bool ValidateForSending()
         {
-            MittelItem[] neqativeMittelValue = MittelItems.Where(mittel => mittel.Menge.MengeGesamt.Value >= 10000000000).ToArray();
+            MittelItem[] mittelMitZuGrosserGesamtmenge = MittelItems.Where(mittel => mittel.Menge.MengeGesamt.Value >= DokumentationsForm.DbMaxValue).ToArray();
 
-            if (neqativeMittelValue != null && neqativeMittelValue.Any())
+            if (mittelMitZuGrosserGesamtmenge != null && mittelMitZuGrosserGesamtmenge.Any())
             {
                 BrabeTia.SharedApp.Screen.ShowAlertMessage(Translate.ZuVielVerbrauchsmittelAngegeben,
-                    string.Format(Translate.BitteReduzierenSieDieGesamtmengeDesVerbrauchsmittelsX, neqativeMittelValue.First().Mittel.Name));
+                    string.Format(Translate.BitteReduzierenSieDieGesamtmengeDesVerbrauchsmittelsX, mittelMitZuGrosserGesamtmenge.First().Mittel.Name));
 
                 return false;
             }
 
-            MittelItem[] neqativeMittelValuePerHa = MittelItems.Where(mittel => mittel.Menge.MengeProHektar.Value >= 10000000000).ToArray();
+            MittelItem[] mittelMitZuGrosserMengeProHa = MittelItems.Where(mittel => mittel.Menge.MengeProHektar.Value >= DokumentationsForm.DbMaxValue).ToArray();
 
-            if (neqativeMittelValuePerHa != null && neqativeMittelValuePerHa.Any())
+            if (mittelMitZuGrosserMengeProHa != null && mittelMitZuGrosserMengeProHa.Any())
             {
                 BrabeTia.SharedApp.Screen.ShowAlertMessage(Translate.ZuVielVerbrauchsmittelAngegeben,
-                    string.Format(Translate.BitteReduzierenSieDieMengeProHektarDesVerbrauchsmittelsX, neqativeMittelValuePerHa.First().Mittel.Name));
+                    string.Format(Translate.BitteReduzierenSieDieMengeProHektarDesVerbrauchsmittelsX, mittelMitZuGrosserMengeProHa.First().Mittel.Name));
 
                 return false;
             }
