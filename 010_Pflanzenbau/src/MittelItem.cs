@@ -82,7 +82,7 @@ namespace Pflanzenbau
             });
         }
 
-        private double intitalMenge;
+        private double initialMenge;
 
         /// <summary>
         /// Only the per-hectare amount is saved and restored on cancel, since the total follows
@@ -90,12 +90,12 @@ namespace Pflanzenbau
         /// </summary>
         protected override void SaveInitialValues()
         {
-            intitalMenge = Menge.MengeProHektar.Value;
+            initialMenge = Menge.MengeProHektar.Value;
         }
 
         protected override void RestoreInitialValues()
         {
-            Menge.MengeProHektar.Value = intitalMenge;
+            Menge.MengeProHektar.Value = initialMenge;
         }
     }
 }
