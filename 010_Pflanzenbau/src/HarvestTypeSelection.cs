@@ -67,8 +67,7 @@ namespace Pflanzenbau
                     Erntegut.Select(t => t.Data.ToString() == type);
                     // The amount is restored only when the saved data has a "unit" property, even
                     // if its value is null.
-                    bool b = value.Properties().Select(p => p.Name).ToList().Contains("unit");
-                    if (b)
+                    if (value.Properties().Select(p => p.Name).ToList().Contains("unit"))
                     {
                         Menge.MengeGesamt.Value = value.Value<double>("amount");
                     }

@@ -15,8 +15,6 @@ namespace Pflanzenbau
 
 		public PflanzenbauDokumentationsOverview()
 		{
-			var backend = ManagementBase.SharedManagementApp.Instance.DataCenter.ActiveBackend;
-
 			// The GPS detection and the sort-order subscription live only while the overview is
 			// shown; Exit disposes and unsubscribes so no handler outlives the screen.
 			Enter += () => 

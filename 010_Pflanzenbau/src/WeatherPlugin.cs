@@ -41,13 +41,11 @@ namespace Pflanzenbau
 
             try
             {
-                var imageOverlay = filePath;
-
-                var newarkMap = BitmapDescriptorFactory.FromPath(imageOverlay);
+                var radarImage = BitmapDescriptorFactory.FromPath(filePath);
 
                 var groundOverlay = new GroundOverlayOptions()
                     .Position(latLng, width, height)
-                        .InvokeImage(newarkMap);
+                        .InvokeImage(radarImage);
 
                 RadarOverlay = map.AddGroundOverlay(groundOverlay);
                 // 0.2 transparency means the overlay is drawn at 80% opacity over the map.

@@ -319,7 +319,7 @@ div {
             {
                 // Any missing field throws through a null indexer result, so the whole forecast
                 // becomes null rather than a partial list.
-                return ((JToken)weatherJson).SelectToken("forecast").Select(day => new Day
+                return weatherJson.SelectToken("forecast").Select(day => new Day
                 {
                     Date = DateTime.Parse(day["date"].ToString()).ToString(),
                     PictogramId = day["pictocode_day"].ToString(),
