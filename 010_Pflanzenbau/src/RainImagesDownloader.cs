@@ -168,16 +168,16 @@ namespace Pflanzenbau
                 var radarImageUrlsIncludingOneInFuture = allRadarImageUrlsInConfig.Except(radarImageUrlsInPast).ToList();
 
                 // retrieve amount of image URLs from the past we need, at least 1
-                var numberOfHoursOfPastImagesToDisplay = Math.Max(imageUrlCountGoal - radarImageUrlsIncludingOneInFuture.Count(), 1);
+                var numberOfPastImagesToDisplay = Math.Max(imageUrlCountGoal - radarImageUrlsIncludingOneInFuture.Count(), 1);
 
                 // the image URLs we retrieved from the config
-                var imageUrlCountFromConfig = radarImageUrlsInPast.Reverse<JToken>().Take(numberOfHoursOfPastImagesToDisplay).Reverse().ToList();
+                var imageUrlsFromConfig = radarImageUrlsInPast.Reverse<JToken>().Take(numberOfPastImagesToDisplay).Reverse().ToList();
                 // Up to 5 upcoming entries follow the past ones, so the list holds at most 6
                 // before padding.
-                imageUrlCountFromConfig.AddRange(radarImageUrlsIncludingOneInFuture.Take(5));
+                imageUrlsFromConfig.AddRange(radarImageUrlsIncludingOneInFuture.Take(5));
 
                 // convert JToken to string
-                List<string> imageUrls = imageUrlCountFromConfig.Select(i => i.ToString()).ToList();
+                List<string> imageUrls = imageUrlsFromConfig.Select(i => i.ToString()).ToList();
 
                 // Too few entries in the config are padded with guessed URLs in 5-minute steps
                 // after the last known timestamp. Example: a last entry at 14:05 adds 14:10, 14:15

@@ -102,11 +102,11 @@ namespace Pflanzenbau
 
             // Newest date first. Entries sharing the same date become one table block with one
             // date header.
-            var groupedStaaten = from i in Karteikarte.AussaatInfos orderby i.Datum descending group i by i.Datum;
+            var groupedAussaaten = from i in Karteikarte.AussaatInfos orderby i.Datum descending group i by i.Datum;
 
             var form = new BrabeTia.InputForm.Form(Translate.Aussaaten);
 
-            foreach (var listByDate in groupedStaaten)
+            foreach (var listByDate in groupedAussaaten)
             {
                 tab.AppendHeader(listByDate.Key.ToString("D"));
                 tab.AppendHeaderRow(Translate.Sorte, Translate.ha, Translate.proHa, Translate.gesamt, Translate.KoeJeQm);
@@ -341,14 +341,14 @@ namespace Pflanzenbau
                     // Hours are a double. For example, 1.75 becomes 01:45. The "hh" format drops
                     // whole days, so 25 hours displays as 01:00 in the row, while the total below
                     // uses TotalHours.
-                    var spanSpielt = TimeSpan.FromHours(item.Stunden);
+                    var dauer = TimeSpan.FromHours(item.Stunden);
                     tab.AppendRow(
                         item.MaschinenName,
                         DomainValue.FormatHektar(item.Flaeche),
                         FormatEuro(item.KostenProHa) + " " + Währungszeichen,
-                        spanSpielt.ToString(@"hh\:mm"));
+                        dauer.ToString(@"hh\:mm"));
 
-                    totalZeit += spanSpielt;
+                    totalZeit += dauer;
                     // Total cost is rebuilt from per-hectare cost times worked area and later
                     // divided by the field area. For example, 50/ha on 4 ha plus 30/ha on 6 ha
                     // gives 380, and on a 10 ha field that is 38 per ha.

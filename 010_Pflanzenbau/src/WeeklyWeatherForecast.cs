@@ -381,9 +381,9 @@ div {
             public static string GetPictogramPathFromPictogramId(string idayPictogramId)
             {
                 // Compares as strings, so "01" or "1.0" does not match id 1.
-                var mp = pictogramMappings.FirstOrDefault((p) => string.Equals(Convert.ToString(p.idayMeteobluePictogramId), idayPictogramId));
-                if (mp != null) {
-                    return mp.iconPath;
+                var mapping = pictogramMappings.FirstOrDefault((p) => string.Equals(Convert.ToString(p.idayMeteobluePictogramId), idayPictogramId));
+                if (mapping != null) {
+                    return mapping.iconPath;
                 }
                 return null;
             }

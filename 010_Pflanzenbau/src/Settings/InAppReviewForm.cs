@@ -64,13 +64,13 @@ namespace Pflanzenbau.Settings
 
         private string DateTimeText(string key)
         {
-            var last_asked_value = storage.Get<DateTime?>(key);
+            var storedValue = storage.Get<DateTime?>(key);
             // A missing date shows the "(null)" placeholder.
-            if (!last_asked_value.HasValue)
+            if (!storedValue.HasValue)
             {
                 return emptyDate;
             }
-            return last_asked_value.ToString();
+            return storedValue.ToString();
         }
     }
 

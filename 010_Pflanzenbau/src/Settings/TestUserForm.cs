@@ -98,8 +98,8 @@ namespace Pflanzenbau.Settings
                     try
                     {
                         Report.UIFlow(this, "Will call ShowAlertMessage");
-                        var bool_resp = await BrabeTia.SharedApp.Screen.ShowAlertMessage("Überschrift", "Wird dies auch angezeigt, wenn man sich unter Android auf einer anderen Activity befindet?", "Ja", "Nein").Confirmed();
-                        Report.UIFlow(this, $"ShowAlertMessage: {bool_resp}");
+                        var confirmed = await BrabeTia.SharedApp.Screen.ShowAlertMessage("Überschrift", "Wird dies auch angezeigt, wenn man sich unter Android auf einer anderen Activity befindet?", "Ja", "Nein").Confirmed();
+                        Report.UIFlow(this, $"ShowAlertMessage: {confirmed}");
                     }
                     catch (Exception e)
                     {
