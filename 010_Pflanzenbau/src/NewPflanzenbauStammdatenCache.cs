@@ -185,13 +185,13 @@ namespace Pflanzenbau
     {
       List<BuchungsState> offeneBuchungen = SharedManagementApp.Instance.OpenDocumentations.ToList();
       // Persists every open documentation before updating it, so an update works on stored state.
-      SavePossiblyUnsafedDocs(offeneBuchungen);
+      SavePossiblyUnsavedDocs(offeneBuchungen);
       foreach (BuchungsState item in offeneBuchungen)
         (item as PflanzenbauOffeneBuchung).UpdateIfNeeded();
       UpdateUnsavedDokumentation();
     }
 
-    private static void SavePossiblyUnsafedDocs(List<BuchungsState> offeneBuchungen)
+    private static void SavePossiblyUnsavedDocs(List<BuchungsState> offeneBuchungen)
     {
       foreach (var item in offeneBuchungen)
         SharedManagementApp.Instance.OpenDocumentations.Put(item);

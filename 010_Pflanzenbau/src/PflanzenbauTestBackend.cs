@@ -243,7 +243,7 @@ namespace Pflanzenbau
 
         public void CreateGeoSchlag(string name, PerpetualEngine.Location.Location loc)
         {
-            var centeroid = new GeoJsonFeature()
+            var centroid = new GeoJsonFeature()
             {
                 type = "Feature",
                 properties = new Dictionary<string, object>() { { "prop0", "Centeroid" } },
@@ -283,7 +283,7 @@ namespace Pflanzenbau
                     Name = name,
                     GeoJsonFeatures = new GeoJsonFeatureCollection
                     {
-                        features = new List<GeoJsonFeature>(){centeroid, boundaries}
+                        features = new List<GeoJsonFeature>(){centroid, boundaries}
                     },
                 }
             };

@@ -128,7 +128,7 @@ namespace Pflanzenbau
 
 			CreateKartenItems();
 			firm = CreateBetriebsauswahl();
-			CreateErntjahrauswahl(newSchlagkartei);
+			CreateErntejahrauswahl(newSchlagkartei);
 
 			// Harvest years depend on the chosen farms, so options are rebuilt only after the farm
 			// dialog closes.
@@ -172,7 +172,7 @@ namespace Pflanzenbau
 			return firm;
 		}
 
-		void CreateErntjahrauswahl(Schlagkartei kartei)
+		void CreateErntejahrauswahl(Schlagkartei kartei)
 		{
 			// Created once and kept across Kartei changes so the selection and its ValueChanged
 			// handler survive rebuilds.

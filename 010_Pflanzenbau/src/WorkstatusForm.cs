@@ -112,12 +112,12 @@ namespace Pflanzenbau
 			}
 		}
 
-		void OnNewKartei(Schlagkartei kartei, string ernteJanr)
+		void OnNewKartei(Schlagkartei kartei, string ernteJahr)
 		{
 			if (kartei != null)
 			{
 				Früchte = kartei.Früchte;
-				AktuelleKarten = kartei.Karten.Where((k) => k.Erntejahr == ernteJanr).ToList();
+				AktuelleKarten = kartei.Karten.Where((k) => k.Erntejahr == ernteJahr).ToList();
 				// Removing and re-adding the filter group keeps it from appearing twice and puts
 				// it after the notice is gone.
 				Remove(KeineSchlagkarteiVorhandenItem);
@@ -170,11 +170,11 @@ namespace Pflanzenbau
 			var kartenWithFrucht = AktuelleKarten.Where(sorteSelection.GetKartenFilter(fruchtSelection.KartenFilter));
 
 			// Hier sollen die Karten, die gefiltert wurden und Infos haben, zusammen genommen werden
-			var filterdKarten = GetFilterdKartenFromZeitraumAndInfos(kartenWithFrucht, zeitraum, produktSelection.CurrentSelection.Name);
+			var filteredKarten = GetFilteredKartenFromZeitraumAndInfos(kartenWithFrucht, zeitraum, produktSelection.CurrentSelection.Name);
 			
-			fertigeSchläge.Update(filterdKarten, produktSelection);
+			fertigeSchläge.Update(filteredKarten, produktSelection);
 			// Hier sollen alle gefilterten Karten abzüglich der Karten mit Infos übergeben werden
-			var kartenWithoutFruchtAndInfos = kartenWithFrucht.Except(filterdKarten);
+			var kartenWithoutFruchtAndInfos = kartenWithFrucht.Except(filteredKarten);
 			uncompletedSchläge.Update(kartenWithoutFruchtAndInfos);
 
 			schlaegeGroup.Add(fertigeSchläge);
@@ -185,7 +185,7 @@ namespace Pflanzenbau
 		}
 
 
-		public IEnumerable<SchlagkarteiKarte> GetFilterdKartenFromZeitraumAndInfos(
+		public IEnumerable<SchlagkarteiKarte> GetFilteredKartenFromZeitraumAndInfos(
 			IEnumerable<SchlagkarteiKarte> karten, TimePeriod zeitraum, string produktName)
 		{
 			var kartenWithDüngeInfo = karten
