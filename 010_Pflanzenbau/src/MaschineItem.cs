@@ -64,10 +64,8 @@ namespace Pflanzenbau
 
         protected void UpdateSummary()
         {
-            string summary1 = "";
-            string summary2 = "";
-            summary1 = ArealRessource.Summary;
-            summary2 = AdditionalRessource?.Summary;
+            string summary1 = ArealRessource.Summary;
+            string summary2 = AdditionalRessource?.Summary;
             // Summaries are redrawn only when one of them changed. An empty second summary shows
             // the area summary alone.
             if (summary1 != oldSummary1 || summary2 != oldSummary2)

@@ -71,10 +71,7 @@ namespace Pflanzenbau
             // used, and it is set only when it changed.
             if (ArealRessource != null && AdditionalRessource != null)
             {
-                String ressource1 = ArealRessource.Summary;
-                String ressource2 = AdditionalRessource?.Summary;
-
-                SetCommaSeparatedSummary(new string[] { ressource1, ressource2 });
+                SetCommaSeparatedSummary(new string[] { ArealRessource.Summary, AdditionalRessource?.Summary });
             }
             else
             {

@@ -260,14 +260,14 @@ namespace Pflanzenbau
         {
             // The greedy ".*" makes the second group take the last four digits in the URL, so the
             // time is read from the end of the file name, not from the date part.
-            var regex = Regex.Match(imageUrl, @"(\d{8}).*(\d{4})", RegexOptions.IgnoreCase);
+            var match = Regex.Match(imageUrl, @"(\d{8}).*(\d{4})", RegexOptions.IgnoreCase);
 
-            var dateUrlPart = regex.Groups[1].Value;
+            var dateUrlPart = match.Groups[1].Value;
             var year = int.Parse(dateUrlPart.Substring(0, 4));
             var month = int.Parse(dateUrlPart.Substring(4, 2));
             var day = int.Parse(dateUrlPart.Substring(6));
 
-            var timeUrlPart = regex.Groups[2].Value;
+            var timeUrlPart = match.Groups[2].Value;
             var hour = int.Parse(timeUrlPart.Substring(0, 2));
             var minute = int.Parse(timeUrlPart.Substring(2));
 

@@ -161,13 +161,13 @@ namespace Pflanzenbau
 		{
 			SimpleStorage store = SimpleStorage.EditGroup("KarteiBetriebsSelection");
 			// Farms are stored as deselected names, so a farm new to the Kartei starts selected.
-			var deselectedNames = store.Get<List<string>>(("deselected-names")) ?? new List<string>();
+			var deselectedNames = store.Get<List<string>>("deselected-names") ?? new List<string>();
 			IEnumerable<SelectableItem> betriebSelectableItems = schlagkartei.Betriebe.Select(b => new SelectableItem(b, SelectableItem.SelectionStyle.MultiItems) { Selected = !deselectedNames.Contains(b) });
 
 			MultiSelectionItem firm = new MultiSelectionItem(schlagkartei.Betriebe.Count == 1 ? ManagementBase.Translate.Betrieb : ManagementBase.Translate.Betriebe, betriebSelectableItems, true) {LongSummary = true };
 			firm.Exit += () =>
 			{
-				store.Put(("deselected-names"), firm.SelectableItems.Where(i => !i.Selected).Select(s => s.Name).ToList());
+				store.Put("deselected-names", firm.SelectableItems.Where(i => !i.Selected).Select(s => s.Name).ToList());
 			};
 			return firm;
 		}
@@ -178,7 +178,7 @@ namespace Pflanzenbau
 			// handler survive rebuilds.
 			if (erntejahrSelection == null)
 			{
-				erntejahrSelection = new ErntejahrSelection(("ErntejahrSelection"));
+				erntejahrSelection = new ErntejahrSelection("ErntejahrSelection");
 				erntejahrSelection.ValueChanged += _ => Update();
 			}
 

@@ -229,8 +229,7 @@ namespace Pflanzenbau
             Report.PerformanceTiming(this, "start preloading seeds");
             // Reading Content on a worker thread loads the seed list off the UI thread; the result
             // itself is discarded.
-            var task = Task.Run(() => KatalogDaten.Sorten.Content);
-            await task;
+            await Task.Run(() => KatalogDaten.Sorten.Content);
             Report.PerformanceTiming(this, "done preloading seeds");
         }
     }

@@ -107,7 +107,7 @@ namespace Pflanzenbau
             // Every culture in the diff counts as an upsert. A matching id is removed and the
             // culture is appended fresh. Cultures have no status, so a culture is never deleted
             // here.
-            var cultureIdsToUpdate = culturesToImport.Select(f => f.Value<string>(("id")));
+            var cultureIdsToUpdate = culturesToImport.Select(f => f.Value<string>("id"));
             // ToList takes a snapshot, so removing items does not change the collection being
             // enumerated.
             foreach (var frucht in cultures.Where(f => cultureIdsToUpdate.Contains(f.Id)).ToList()) {

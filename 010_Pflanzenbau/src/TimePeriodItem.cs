@@ -23,8 +23,7 @@ namespace Pflanzenbau
 		public TimePeriodItem(DateTime startzeit, DateTime endzeit) : base(string.Format(Translate.XTage, Math.Abs(Math.Round((endzeit - startzeit).TotalDays))), SelectionStyle.Multiselect)
 		{
 			// Anchored at endzeit; TimePeriod measures backwards from its start.
-			var zeitRaum = new TimePeriod(endzeit - startzeit, endzeit);
-			Data = zeitRaum;
+			Data = new TimePeriod(endzeit - startzeit, endzeit);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Pflanzenbau.Settings
         public InAppReviewForm() : base("App Review")
         {
             AppReviewManager manager = new AppReviewManager(30d, 30d);
-            storage = SimpleStorage.EditGroup($"app_review");
+            storage = SimpleStorage.EditGroup("app_review");
 
             Add(new ButtonItem("App Review", () =>
             {
@@ -81,7 +81,7 @@ namespace Pflanzenbau.Settings
     {
         
         public DateTimeForm(string name, string key) : base(name) {
-            SimpleStorage storage = SimpleStorage.EditGroup($"app_review");
+            SimpleStorage storage = SimpleStorage.EditGroup("app_review");
             var dateTimeItem = new DateTimeItem("Zeit");
 
             var storedValue = storage.Get<DateTime?>(key);
